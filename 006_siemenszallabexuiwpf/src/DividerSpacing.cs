@@ -1,0 +1,14 @@
+namespace siemens.zallabex.ui.wpf
+{
+    public enum DividerSpacing
+    {
+        // small
+        s,
+        // medium
+        m,
+        // large
+        l,
+        // extra large
+        xl
+    }    
+}
