@@ -687,7 +687,7 @@ namespace ixroza.Applications.EntryLevel.Installer.Contracts.DistributionService
                             {
                                 // By default we will retry if the connection was closed
                                 if ((exceptionHandler == null && e.InnerException is SocketException)
-                                    || (exceptionHandler != null && exceptionHandler(e) == DownloadExceptionHandlingFlag.Retry))
+                                    || (exceptionHandler != null && exceptionHandler(e) == DownloadExceptionHandlingFlag.RETRY))
                                 {
                                     // A zero bytesRead ends the inner loop, and retry restarts the
                                     // outer loop. The restart checks the file length again and
@@ -708,7 +708,7 @@ namespace ixroza.Applications.EntryLevel.Installer.Contracts.DistributionService
                             {
                                 // Other exceptions are retried only when a handler asks for it.
                                 // With no handler they always abort the download.
-                                if (exceptionHandler != null && exceptionHandler(e) == DownloadExceptionHandlingFlag.Retry)
+                                if (exceptionHandler != null && exceptionHandler(e) == DownloadExceptionHandlingFlag.RETRY)
                                 {
                                     bytesRead = 0;
                                     retryCount++;
