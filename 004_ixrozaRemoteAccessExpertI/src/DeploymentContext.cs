@@ -6,6 +6,8 @@ namespace ixroza.RemoteAccess.ExpertI
         /// Selects which installation the settings methods refer to.
         /// </summary>
         Standalone,
-        Integrated
+        Integrated,
+        Client,
+        User
     }
 }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using ixroza.RemoteAccess.ExpertI.Internal.Connect;
-using ixroza.RemoteAccess.ExpertI.Internal.Logon;
 using ixroza.RemoteAccess.ExpertI.Internal.Security;
 
 namespace ixroza.RemoteAccess.ExpertI

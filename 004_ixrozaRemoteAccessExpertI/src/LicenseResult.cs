@@ -15,6 +15,7 @@ namespace ixroza.RemoteAccess.ExpertI
         [EnumMember]NoLicense,
         [EnumMember]LicenseAvailable,
         [EnumMember]LicenseExpired,
-        [EnumMember]Unsupported
+        [EnumMember]Unsupported,
+        [EnumMember]LicenseNotRequired
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
 
 namespace ixroza.RemoteAccess.ExpertI
 {
@@ -18,7 +19,7 @@ namespace ixroza.RemoteAccess.ExpertI
 		/// </summary>
 		/// <param name="traceDomain">Domain</param>
 		/// <param name="methodName">Method name</param>
-		internal RVTrace(RVTraceDomain traceDomain, string methodName)
+		internal RVTrace(RVTraceDomain traceDomain, [CallerMemberName] string methodName = null)
 		{
 			if (RVTraceDomain.TraceOn)
 			{

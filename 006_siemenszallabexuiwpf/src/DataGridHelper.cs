@@ -633,7 +633,7 @@ namespace siemens.zallabex.ui.wpf
         /// <summary>
         /// DependencyProperty for RowHeaderChecked.
         /// </summary>
-        public static readonly DependencyProperty RowHeaderCheckedProperty = DependencyProperty.RegisterAttached("RowHeaderChecked", typeof(ICommand), typeof(TextBoxHelper), new PropertyMetadata(null));
+        public static readonly DependencyProperty RowHeaderCheckedProperty = DependencyProperty.RegisterAttached("RowHeaderChecked", typeof(ICommand), typeof(DataGridHelper), new PropertyMetadata(null));
 
         /// <summary>
         /// Gets the cached RowHeaderChecked value

@@ -123,14 +123,14 @@ namespace siemens.zallabex.ui.wpf
         [ExcludeFromCodeCoverage]
         private static TimeSpan GetTimeSpan(Duration? expirationTime)
         {
-            // A null argument falls through to default and gives -1 ms, the same as Forever.
+            // A null argument falls through to default and gives -1 ms, the same as Persistent.
             switch (expirationTime)
             {
                 case Duration.Long:
                     return TimeSpan.FromSeconds(5);
                 case Duration.Short:
                     return TimeSpan.FromSeconds(2);
-                case Duration.Forever:
+                case Duration.Persistent:
                 default:
                     return TimeSpan.FromMilliseconds(-1);
             }

@@ -87,7 +87,7 @@ namespace siemens.zallabex.ui.wpf
         private static void ClearCommandBinding_Executed(object sender, RoutedEventArgs e)
         {
             var clearButton = (Button)sender;
-            UXSearchBox uxSearchBox = VisualTreeFacade.GetParent<UXSearchBox>(clearButton);
+            UXSearchBox uxSearchBox = VisualTreeFacade.TryFindParent<UXSearchBox>(clearButton);
             // Command implementations get the routed event args in CanExecute but the search box
             // itself in Execute.
             if (uxSearchBox != null && uxSearchBox.ClearCommand != null && uxSearchBox.ClearCommand.CanExecute(e))

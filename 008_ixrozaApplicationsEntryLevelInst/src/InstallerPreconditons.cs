@@ -262,11 +262,11 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
                 // the current page.
                 if (!this.IsConnectionToRegisteredDomainAvailable())
                 {
-                    return PreConditionBasedInstallationFlag.Abort;
+                    return PreConditionBasedInstallationFlag.ABORT;
                 }
             }
 
-            return PreConditionBasedInstallationFlag.Proceed;
+            return PreConditionBasedInstallationFlag.CONTINUE;
         }
 
         /// <summary>
@@ -282,7 +282,7 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
             if (this.InstallerInfo.CurrentAction == LaunchAction.Install)
             {
                 SerializationResult binaryOperationResult = this.BinaryFileOperation.GetDataFromBinaryFile();
-                if (binaryOperationResult.ExitCode == ExitMessage.DeserialzationSuccessful)
+                if (binaryOperationResult.ExitCode == ExitMessage.SUCCESS)
                 {
                     // Write out the local cache information
                     LocalCacheInfo localInfo = binaryOperationResult.LocalCacheResult;
@@ -319,7 +319,7 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
                 }
             }
 
-            return PreConditionBasedInstallationFlag.Proceed;
+            return PreConditionBasedInstallationFlag.CONTINUE;
         }
 
         /// <summary>
@@ -339,7 +339,7 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
 
                 if (!choice)
                 {
-                    return PreConditionBasedInstallationFlag.Block;
+                    return PreConditionBasedInstallationFlag.CANCEL;
                 }
 
                 // CloseRunningProcess is async void, so this returns before the processes have
@@ -347,7 +347,7 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
                 this.CloseRunningProcess();
             }
 
-            return PreConditionBasedInstallationFlag.Proceed;
+            return PreConditionBasedInstallationFlag.CONTINUE;
         }
 
         /// <summary>
@@ -364,7 +364,7 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
             {
                 PreConditionBasedInstallationFlag result = this.PerformInternetCheck();
                 // Only Block stops here; any other result falls through to the process check.
-                if (result == PreConditionBasedInstallationFlag.Block)
+                if (result == PreConditionBasedInstallationFlag.CANCEL)
                 {
                     return result;
                 }
@@ -377,13 +377,13 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
 
                 if (!choice)
                 {
-                    return PreConditionBasedInstallationFlag.Block;
+                    return PreConditionBasedInstallationFlag.CANCEL;
                 }
 
                 this.CloseRunningProcess();
             }
 
-            return PreConditionBasedInstallationFlag.Proceed;
+            return PreConditionBasedInstallationFlag.CONTINUE;
         }
 
         /// <summary>
@@ -402,7 +402,7 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
                 this.DeleteCacheBinFile();
             }
 
-            return PreConditionBasedInstallationFlag.Proceed;
+            return PreConditionBasedInstallationFlag.CONTINUE;
         }
 
         /// <summary>
@@ -439,21 +439,21 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
             // Offline mode skips both the internet and the domain checks.
             if (this.InstallerInfo.IsInstallerOfflineModeActivated)
             {
-                return PreConditionBasedInstallationFlag.Proceed;
+                return PreConditionBasedInstallationFlag.CONTINUE;
             }
 
             // Internet failure blocks the page, whereas a domain failure aborts the setup.
-            if (this.PerformInternetCheck() == PreConditionBasedInstallationFlag.Block)
+            if (this.PerformInternetCheck() == PreConditionBasedInstallationFlag.CANCEL)
             {
-                return PreConditionBasedInstallationFlag.Block;
+                return PreConditionBasedInstallationFlag.CANCEL;
             }
 
             if (!this.IsConnectionToRegisteredDomainAvailable())
             {
-                return PreConditionBasedInstallationFlag.Abort;
+                return PreConditionBasedInstallationFlag.ABORT;
             }
 
-            return PreConditionBasedInstallationFlag.Proceed;
+            return PreConditionBasedInstallationFlag.CONTINUE;
         }
 
         /// <summary>
@@ -474,10 +474,10 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
 
             if (!internetCheckResult.Equals("success", StringComparison.OrdinalIgnoreCase))
             {
-                return PreConditionBasedInstallationFlag.Block;
+                return PreConditionBasedInstallationFlag.CANCEL;
             }
 
-            return PreConditionBasedInstallationFlag.Proceed;
+            return PreConditionBasedInstallationFlag.CONTINUE;
         }
 
         /// <summary>
@@ -492,20 +492,20 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
             // then the hardware; the first failure aborts before any later dialog is shown.
             if (!this.IsConnectionToRegisteredDomainAvailable())
             {
-                return PreConditionBasedInstallationFlag.Abort;
+                return PreConditionBasedInstallationFlag.ABORT;
             }
 
             if (this.IxrozaProductInformation.IsIxrozaViaClientInstalled())
             {
                 this.UIDispatcher.Invoke(() => { this.MessageBoxProvider.ShowMessage(Resources.ProgressPage_Status_InstallationFailed, Resources.WelcomePage_ContinueButtonInstallationAbortMessage, "error"); });
-                return PreConditionBasedInstallationFlag.Abort;
+                return PreConditionBasedInstallationFlag.ABORT;
             }
 
             this.Log.Info("Performing operating system check");
             if (!this.SystemSoftwareInformation.IsWindowsVersionSupported)
             {
                 this.UIDispatcher.Invoke(() => { this.MessageBoxProvider.ShowMessage(Resources.MessageBox_Title_InstallationAborted, Resources.MessageBox_Content_OSNotSupportAbortMessage, "error"); });
-                return PreConditionBasedInstallationFlag.Abort;
+                return PreConditionBasedInstallationFlag.ABORT;
             }
 
             string hardwareCheckMessage = this.SystemHardwareInformation.IsRequiredHardwareAvailable();
@@ -514,10 +514,10 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
             if (!string.IsNullOrEmpty(hardwareCheckMessage))
             {
                 this.UIDispatcher.Invoke(() => { this.MessageBoxProvider.ShowMessage(Resources.MessageBox_Title_HardwareCheck, hardwareCheckMessage, "warn"); });
-                return PreConditionBasedInstallationFlag.Proceed;
+                return PreConditionBasedInstallationFlag.CONTINUE;
             }
 
-            return PreConditionBasedInstallationFlag.Proceed;
+            return PreConditionBasedInstallationFlag.CONTINUE;
         }
 
         /// <summary>
@@ -530,13 +530,13 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
 
             if (!this.IsConnectionToRegisteredDomainAvailable())
             {
-                return PreConditionBasedInstallationFlag.Abort;
+                return PreConditionBasedInstallationFlag.ABORT;
             }
 
             if (this.IxrozaProductInformation.IsIxrozaViaClientInstalled())
             {
                 this.UIDispatcher.Invoke(() => { this.MessageBoxProvider.ShowMessage(Resources.ProgressPage_Status_InstallationFailed, Resources.WelcomePage_ContinueButtonInstallationAbortMessage, "error"); });
-                return PreConditionBasedInstallationFlag.Abort;
+                return PreConditionBasedInstallationFlag.ABORT;
             }
 
             string hardwareCheckMessage = this.SystemHardwareInformation.IsRequiredHardwareAvailable();
@@ -544,10 +544,10 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
             if (!string.IsNullOrEmpty(hardwareCheckMessage))
             {
                 this.UIDispatcher.Invoke(() => { this.MessageBoxProvider.ShowMessage(Resources.MessageBox_Title_HardwareCheck, hardwareCheckMessage, "warn"); });
-                return PreConditionBasedInstallationFlag.Proceed;
+                return PreConditionBasedInstallationFlag.CONTINUE;
             }
 
-            return PreConditionBasedInstallationFlag.Proceed;
+            return PreConditionBasedInstallationFlag.CONTINUE;
         }
 
         /// <summary>

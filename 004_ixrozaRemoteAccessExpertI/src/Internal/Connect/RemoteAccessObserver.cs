@@ -58,8 +58,8 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect
         myRemoteAccessObserverService.Endpoint.Contract.Behaviors.Add(myObserverProxyInspector);
         myRemoteAccessClientObserver = myRemoteAccessObserverService.ServiceChannel;
 
-        myRemoteAccessObserverService.Faulted += OnChannelFaulted;
-        myRemoteAccessObserverService.Closed += OnChannelClosed;
+        ((ICommunicationObject)myRemoteAccessObserverService).Faulted += OnChannelFaulted;
+        ((ICommunicationObject)myRemoteAccessObserverService).Closed += OnChannelClosed;
       }
     }
 
@@ -76,8 +76,8 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect
           {
             // Unsubscribed before Close, so a deliberate shutdown does not raise
             // ServiceConnectionLost.
-            myRemoteAccessObserverService.Faulted -= OnChannelFaulted;
-            myRemoteAccessObserverService.Closed -= OnChannelClosed;
+            ((ICommunicationObject)myRemoteAccessObserverService).Faulted -= OnChannelFaulted;
+            ((ICommunicationObject)myRemoteAccessObserverService).Closed -= OnChannelClosed;
 
             try
             {

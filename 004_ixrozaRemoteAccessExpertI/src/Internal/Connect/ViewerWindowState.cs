@@ -23,6 +23,15 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect
         /// <summary>
         /// Fixed fullscreen window mode
         /// </summary>
-        FixedFullScreen
+        FixedFullScreen,
+
+        /// <summary>
+        /// Names used by the viewer: a floating (full view) window is the normal window mode,
+        /// the all monitors (overview) layout is the desktop window mode.
+        /// </summary>
+        FloatingWindow = Normal,
+        Full = Normal,
+        AllMonitors = Desktop,
+        Overview = Desktop
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using ixroza.RemoteAccess.Services;
+using ixroza.RemoteAccess.ExpertI.Internal.Connect;
 using System.Security.Cryptography;
 
 
