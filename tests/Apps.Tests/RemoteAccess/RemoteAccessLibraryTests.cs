@@ -85,6 +85,7 @@ namespace Apps.Tests.RemoteAccess
             Environment.SetEnvironmentVariable("MED_CONFIG", myDir);
             Environment.SetEnvironmentVariable("IKM.AT.IsInstalledMachine", null);
             string pathFile = Environment.ExpandEnvironmentVariables(RemoteAccessConstants.LicenseExtensionPathFilePath);
+            Directory.CreateDirectory(Path.Combine(myDir, "Services", "RemoteAccess")); // the path's folders, where MONO_IOMAP maps its backslashes
             File.WriteAllText(pathFile, Convert.ToBase64String(Encoding.UTF8.GetBytes(Path.Combine(pluginDir, "*.dll"))));
             try
             {
