@@ -16,7 +16,7 @@ namespace ixroza.Applications.Installer.ViewModels
         /// <summary>
         /// Gets or sets the bootstrapper command.
         /// </summary>
-        public Command Command { get; set; }
+        public Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Command Command { get; set; }
 
         /// <summary>
         /// Apply the installation actions.

@@ -14,7 +14,7 @@ namespace ixroza.Applications.Installer.ViewModels
 
         void Plan(LaunchAction launchAction);
 
-        Command Command { get; set; }
+        Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Command Command { get; set; }
         /// <summary>
         /// Points the engine at a downloaded bundle to run as an update.
         /// </summary>

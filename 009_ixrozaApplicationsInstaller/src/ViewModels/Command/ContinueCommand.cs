@@ -64,7 +64,7 @@ namespace ixroza.Applications.Installer.ViewModels.Command
                 //Precondition check 
                 var preConditionResult = await ExecuteWelcomePrecondtion();
 
-                if (preConditionResult == PreConditionBasedInstallationFlag.Fail)
+                if (preConditionResult == PreConditionBasedInstallationFlag.ABORT)
                 {
                     Context.ExitExecute();
                     return;
@@ -122,7 +122,7 @@ namespace ixroza.Applications.Installer.ViewModels.Command
         {
             return await Task.Run(() =>
             {
-                return Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.WelcomePage);
+                return Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.WELCOMEPRECONDITION);
             });
         }
     }

@@ -47,13 +47,13 @@ namespace ixroza.Applications.Installer.ViewModels.Command
             var preConditionResult = await ExecuteInstallPrecondition();
 
             //Precondition Fail
-            if (preConditionResult == PreConditionBasedInstallationFlag.Fail)
+            if (preConditionResult == PreConditionBasedInstallationFlag.ABORT)
             {
                 Context.ExitExecute();
             }
 
             //Cancel
-            else if (preConditionResult == PreConditionBasedInstallationFlag.Cancel)
+            else if (preConditionResult == PreConditionBasedInstallationFlag.CANCEL)
             {
                 Context.ProgressIsThinking = false;
                 // On cancel, go back to the page the user came from, depending on the launch
@@ -82,7 +82,7 @@ namespace ixroza.Applications.Installer.ViewModels.Command
         {
             return await Task.Run(() =>
                 {
-                    return Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.InstallArchitecturInstallApplicationPage);
+                    return Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.INSTALLPRECONDITION);
                 });
         }
     }

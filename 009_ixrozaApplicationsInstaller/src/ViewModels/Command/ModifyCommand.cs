@@ -38,13 +38,13 @@ namespace ixroza.Applications.Installer.ViewModels.Command
             var preConditionResult = await ExecuteModifyPrecondition();
 
             //Precondition Fail
-            if (preConditionResult == PreConditionBasedInstallationFlag.Fail)
+            if (preConditionResult == PreConditionBasedInstallationFlag.ABORT)
             {
                 Context.ExitExecute();
             }
 
             //Cancel
-            else if (preConditionResult == PreConditionBasedInstallationFlag.Cancel)
+            else if (preConditionResult == PreConditionBasedInstallationFlag.CANCEL)
             {
                 // Cancel returns to the modify page with the progress indicator off.
                 Context.ProgressIsThinking = false;
@@ -52,7 +52,7 @@ namespace ixroza.Applications.Installer.ViewModels.Command
             }
             else
             {
-                // Any result other than Fail or Cancel goes on to installation through the shared
+                // Any result other than ABORT or CANCEL goes on to installation through the shared
                 // InstallCommand.
                 Command.InstallCommand.Execute();
             }
@@ -62,7 +62,7 @@ namespace ixroza.Applications.Installer.ViewModels.Command
         {
             return await Task.Run(() =>
             {
-                return Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.ModifyWizardApplicationPage);
+                return Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.MODIFYPRECONDITION);
             });
         }
     }

@@ -1,5 +1,4 @@
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
-using siemens.zallabex.ui.framework.errors;
 using ixroza.Applications.EntryLevel.Installer.Distribution.Contract;
 using ixroza.Applications.Installer.Distribution.Contract;
 using System;

@@ -41,7 +41,7 @@ namespace ixroza.Applications.Installer.ViewModels.Command
 
         private async Task ExecuteUninstallPrecondition()
         {
-            await Task<PreConditionBasedInstallationFlag>.Run(() => Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.UninstallExecutablePreconditions));
+            await Task<PreConditionBasedInstallationFlag>.Run(() => Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.UNINSTALLPRECONDITION));
         }
     }
 }

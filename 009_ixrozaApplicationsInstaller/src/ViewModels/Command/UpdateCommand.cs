@@ -221,15 +221,15 @@ namespace ixroza.Applications.Installer.ViewModels.Command
             Context.IsProgressDisclaimerVisible = true;
             Context.ProgressStatus = Properties.Resources.ProgressPage_Status_Downloading;
             
-            // Preconditions run on a background thread. CloseInstaller exits the installer,
-            // ReturnInstaller goes back to the update page, and any other result continues with
+            // Preconditions run on a background thread. ABORT exits the installer,
+            // CANCEL goes back to the update page, and any other result continues with
             // planning.
             var updateResult = await ExecuteUpdatePrecondition();
-            if (updateResult == PreConditionBasedInstallationFlag.CloseInstaller)
+            if (updateResult == PreConditionBasedInstallationFlag.ABORT)
             {
                 Context.ExitExecute();
             }
-            else if (updateResult == PreConditionBasedInstallationFlag.ReturnInstaller)
+            else if (updateResult == PreConditionBasedInstallationFlag.CANCEL)
             {
                 Context.ProgressIsThinking = false;
                 Context.CurrentWizard = ApplicationViews.ApplicationWizards[WizardPages.UpdateWizard];
@@ -280,7 +280,7 @@ namespace ixroza.Applications.Installer.ViewModels.Command
 
         private async Task<PreConditionBasedInstallationFlag> ExecuteUpdatePrecondition()
         {
-            return await Task.Run(() => Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.ExecuteUpdateListPrecondition));
+            return await Task.Run(() => Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.UPDATEPRECONDITION));
         }
     }
 }

@@ -1,5 +1,4 @@
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
-using siemens.zallabex.ui.framework.errors;
 using ixroza.Applications.EntryLevel.Installer.Distribution.Contract;
 using ixroza.Applications.Installer.Distribution.Contract;
 using ixroza.Applications.Installer.Extensibility;
@@ -138,9 +137,9 @@ namespace ixroza.Applications.Installer.ViewModels.Command
                 {
                     welcomePageDisplayed = await ExecuteWelcomePrecondtion();
                 }
-                // Every result other than CloseInstaller, including ReturnInstaller, continues to
+                // Every result other than ABORT, including CANCEL, continues to
                 // the EULA/registration page.
-                if (welcomePageDisplayed == PreConditionBasedInstallationFlag.CloseInstaller)
+                if (welcomePageDisplayed == PreConditionBasedInstallationFlag.ABORT)
                 {
                     Context.ExitExecute();
                 }
@@ -154,12 +153,12 @@ namespace ixroza.Applications.Installer.ViewModels.Command
 
         private async Task<PreConditionBasedInstallationFlag> ExecuteWelcomePrecondtion()
         {
-            return await Task.Run(() => Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.ExecuteWelcomeListPrecondition));
+            return await Task.Run(() => Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.WELCOMEPRECONDITION));
         }
 
         private async Task<PreConditionBasedInstallationFlag> ExecuteWelcomePreconditionSkipOsVersionCheck()
         {
-            return await Task.Run(() => Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.ExecuteListPreconditionSkipOsVersionCheck));
+            return await Task.Run(() => Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.WelcomePreconditionSkipOsVersionCheck));
         }
     }
 }

@@ -439,7 +439,7 @@ namespace ixroza.Applications.Installer.ViewModels.Event
         {
             // Runs on a worker thread so a slow precondition does not freeze the UI thread that
             // awaits it.
-            return await Task.Run(() => this.Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.Complete));
+            return await Task.Run(() => this.Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.APPLYPRECONDITION));
         }
 
         private string GetLaunchTarget()

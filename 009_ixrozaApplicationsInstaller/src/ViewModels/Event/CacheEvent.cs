@@ -435,7 +435,7 @@ namespace ixroza.Applications.Installer.ViewModels.Event
         /// </summary>
         /// <param name="exception">The exception raised during downloading package/payload.</param>
         /// <returns>
-        /// Returns RETRY when user opts for retry. Returns SUCCESS in all other cases.
+        /// Returns RETRY when user opts for retry. Returns CANCEL in all other cases.
         /// </returns>
         internal DownloadExceptionHandlingFlag HandleDownloadExceptions(Exception exception)
         {
@@ -458,10 +458,10 @@ namespace ixroza.Applications.Installer.ViewModels.Event
             else
             {
                 // For other exceptions like opening of local stream and writing to it.
-                return DownloadExceptionHandlingFlag.SUCCESS;
+                return DownloadExceptionHandlingFlag.CANCEL;
             }
 
-            return DownloadExceptionHandlingFlag.SUCCESS;
+            return DownloadExceptionHandlingFlag.CANCEL;
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ namespace ixroza.Applications.Installer.ViewModels.Event
     using System;
     using System.IO;
     using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
-    using Prism.Logging;
     using ixroza.Applications.Installer.MessageBoxHandling;
 
     /// <summary>

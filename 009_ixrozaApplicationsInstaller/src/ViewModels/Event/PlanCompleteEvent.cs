@@ -21,7 +21,7 @@ namespace ixroza.Applications.Installer.ViewModels.Event
             // await and exceptions are not seen by the caller.
             Context.UIDispatcher.Invoke(new Action(async () =>
             {
-                if (await ExecuteApplyBeginPrecondition() == PreConditionBasedInstallationFlag.ShowStartScreen)
+                if (await ExecuteApplyBeginPrecondition() == PreConditionBasedInstallationFlag.CONTINUE)
                 {
                     // A negative HRESULT status means planning failed, so apply is skipped without
                     // exiting.
@@ -45,6 +45,6 @@ namespace ixroza.Applications.Installer.ViewModels.Event
         /// evaluated.
         /// </summary>
         private async Task<PreConditionBasedInstallationFlag> ExecuteApplyBeginPrecondition() =>
-            await Task.Run(() => Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.ExecuteApplyBeginPrecondition));
+            await Task.Run(() => Context.PreconditionService.ExecutePreConditionDelegate(ExecutablePreconditions.APPLYBEGINPRECONDITION));
     }
 }
