@@ -1,0 +1,54 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
+using siemens.zallabex.ui.fonts;
+using siemens.zallabex.ui.wpf;
+using siemens.zallabex.ui.wpf.Fonts;
+using Xunit;
+
+namespace Apps.Tests.Wpf
+{
+    public class ThemeResourceTests
+    {
+        // Names in the assembly's WPF resources, e.g. "themes/light.baml".
+        private static List<string> ResourceNames(Assembly assembly)
+        {
+            string name = assembly.GetName().Name + ".g.resources";
+            using (var reader = new ResourceReader(assembly.GetManifestResourceStream(name)))
+                return reader.Cast<DictionaryEntry>().Select(e => (string)e.Key).ToList();
+        }
+
+        // "/asm;component/Themes/Light.xaml" -> "themes/light.baml"
+        private static string PartName(string uri)
+        {
+            string part = uri.Substring(uri.IndexOf(";component/", StringComparison.Ordinal) + ";component/".Length);
+            return part.ToLowerInvariant().Replace(".xaml", ".baml");
+        }
+
+        [Fact]
+        public void ThemeUrisNameDictionariesOfTheLibrary()
+        {
+            List<string> names = ResourceNames(typeof(LightTheme).Assembly);
+
+            Assert.Contains(PartName(new LightTheme().ThemeResourceUri.OriginalString), names);
+            Assert.Contains(PartName(new DarkTheme().ThemeResourceUri.OriginalString), names);
+            Assert.Contains("themes/generic.baml", names);
+            Assert.Contains("extensions/geometries.baml", names);
+        }
+
+        [Fact]
+        public void FontFoldersHoldAFont()
+        {
+            List<string> names = ResourceNames(typeof(FontProvider).Assembly);
+
+            foreach (string folder in new[] { Font.Default.FontFamilyBasePath, Font.Default.BoldFontFamilyBasePath })
+            {
+                string prefix = PartName(folder);
+                Assert.Contains(names, n => n.StartsWith(prefix) && n.IndexOf('/', prefix.Length) < 0 && n.EndsWith(".ttf"));
+            }
+        }
+    }
+}
