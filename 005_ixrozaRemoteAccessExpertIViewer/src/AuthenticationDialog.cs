@@ -66,25 +66,25 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                     this.myConnInfo.User = RemoteAccessSettings.DetermineUser();
                 }
 
-                this.lblTitle.Text = this.Text = Resources.AUTHENTICATION_CAPTION;
-                this.lblUserLabel.Text = Resources.AUTHENTICATION_USER_LABEL;
-                this.lblPassword.Text = Resources.AUTHENTICATION_ACCESSCODE_LABEL;
+                this.lblTitle.Text = this.Text = ixroza.RemoteAccess.ExpertI.Resources.AUTHENTICATION_CAPTION;
+                this.lblUserLabel.Text = ixroza.RemoteAccess.ExpertI.Resources.AUTHENTICATION_USER_LABEL;
+                this.lblPassword.Text = ixroza.RemoteAccess.ExpertI.Resources.AUTHENTICATION_ACCESSCODE_LABEL;
                 // A blank or whitespace-only connection name picks the message without a name; a
                 // null server shows as "(null)".
                 this.lblAccessCodeInfoMsg.Text = string.IsNullOrWhiteSpace(connInfo.Name) ?
-                        string.Format(Resources.AUTHENTICATION_MSG_NOCONNNAME, connInfo.ServerWithoutOptionsAndPort ?? "(null)") :
-                        string.Format(Resources.AUTHENTICATION_MSG_WITHCONNNAME, connInfo.ServerWithoutOptionsAndPort ?? "(null)", connInfo.Name);
+                        string.Format(ixroza.RemoteAccess.ExpertI.Resources.AUTHENTICATION_MSG_NOCONNNAME, connInfo.ServerWithoutOptionsAndPort ?? "(null)") :
+                        string.Format(ixroza.RemoteAccess.ExpertI.Resources.AUTHENTICATION_MSG_WITHCONNNAME, connInfo.ServerWithoutOptionsAndPort ?? "(null)", connInfo.Name);
 
-                this.picAccessCodeInfo.Image = Resources.Information.ToBitmap();
+                this.picAccessCodeInfo.Image = ixroza.RemoteAccess.ExpertI.Resources.Information.ToBitmap();
 
                 // Replaces the designer's limit of 64.
                 this.edtPassword.MaxLength = RemoteAccessConstants.MAX_PASSWORD_LEN;
 
-                this.btnOK.Text = Resources.AUTHENTICATION_BTN_OK;
-                this.btnCancel.Text = Resources.AUTHENTICATION_BTN_CANCEL;
+                this.btnOK.Text = ixroza.RemoteAccess.ExpertI.Resources.AUTHENTICATION_BTN_OK;
+                this.btnCancel.Text = ixroza.RemoteAccess.ExpertI.Resources.AUTHENTICATION_BTN_CANCEL;
 
-                this.btnDlgCancel.Image = Resources.Close_Dialog;
-                this.btnDlgHelp.Image = Resources.Help_Dialog;
+                this.btnDlgCancel.Image = ixroza.RemoteAccess.ExpertI.Resources.Close_Dialog;
+                this.btnDlgHelp.Image = ixroza.RemoteAccess.ExpertI.Resources.Help_Dialog;
 
                 // Max username len in DPS is 128, but 127 is necessary for API bug otherwise user entries causes problems & crash.
                 this.edtUser.MaxLength = RemoteAccessConstants.MAX_USERNAME_LEN - 1;
@@ -104,7 +104,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 this.edtUser.Top = this.pnlEdtUserBackground.Top + (this.pnlEdtUserBackground.Height / 2) - (this.edtUser.Height / 2);
 
                 // The help button is hidden only for standalone log viewing.
-                this.btnDlgHelp.Visible = connInfo.Context != RvConnectionContext.LogViewingStandalone;
+                this.btnDlgHelp.Visible = connInfo.Context != DeploymentContext.Standalone;
             }
         }
 
@@ -293,8 +293,8 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
 
         private void InitializeComponent()
         {
-            this.btnOK = new ALRAREL.ALRARELButton();
-            this.btnCancel = new ALRAREL.ALRARELButton();
+            this.btnOK = new SHUI.SHUIButton();
+            this.btnCancel = new SHUI.SHUIButton();
             this.pnlFooter = new Panel();
             this.lblTitle = new Label();
             this.pnlContent = new Panel();

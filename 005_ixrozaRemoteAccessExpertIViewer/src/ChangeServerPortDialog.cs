@@ -65,15 +65,15 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
             fontAndColorHandler.SetWorkAreaStyle(pnlContent);
             fontAndColorHandler.SetDialogStyle(this);
 
-            lblTitle.Text = Resources.CHANGESERVERPORT_CAPTION;
-            lblMsg.Text = Resources.CHANGESERVERPORT_MESSAGE;
-            btnOK.Text = Resources.CHANGESERVERPORT_BUTTON_OK;
-            btnCancel.Text = Resources.CHANGESERVERPORT_BUTTON_CANCEL;
-            lblPort.Text = Resources.CHANGESERVERPORT_LABEL_PORT;
-            lblPortInfoMsg.Text = Resources.CHANGESERVERPORT_INFOMSG;
-            picPortInfo.Image = (Image)Resources.Information.ToBitmap();
-            btnDlgCancel.Image = (Image)Resources.Close_Dialog;
-            btnDlgHelp.Image = (Image)Resources.Help_Dialog;
+            lblTitle.Text = ixroza.RemoteAccess.ExpertI.Resources.CHANGESERVERPORT_CAPTION;
+            lblMsg.Text = ixroza.RemoteAccess.ExpertI.Resources.CHANGESERVERPORT_MESSAGE;
+            btnOK.Text = ixroza.RemoteAccess.ExpertI.Resources.CHANGESERVERPORT_BUTTON_OK;
+            btnCancel.Text = ixroza.RemoteAccess.ExpertI.Resources.CHANGESERVERPORT_BUTTON_CANCEL;
+            lblPort.Text = ixroza.RemoteAccess.ExpertI.Resources.CHANGESERVERPORT_LABEL_PORT;
+            lblPortInfoMsg.Text = ixroza.RemoteAccess.ExpertI.Resources.CHANGESERVERPORT_INFOMSG;
+            picPortInfo.Image = (Image)ixroza.RemoteAccess.ExpertI.Resources.Information.ToBitmap();
+            btnDlgCancel.Image = (Image)ixroza.RemoteAccess.ExpertI.Resources.Close_Dialog;
+            btnDlgHelp.Image = (Image)ixroza.RemoteAccess.ExpertI.Resources.Help_Dialog;
             btnDlgHelp.Visible = context != default(DeploymentContext);
 
             // Centers the borderless text box vertically inside its background panel, which acts
@@ -100,14 +100,14 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 lblPortInfoMsg.Visible = false;
                 pnlEdtPortBackground.Visible = false;
 
-                lblMsg.Text = Resources.CHANGESERVERPORT_WRONGDEPLOYCONTEXTMSG;
+                lblMsg.Text = ixroza.RemoteAccess.ExpertI.Resources.CHANGESERVERPORT_WRONGDEPLOYCONTEXTMSG;
                 // Doubles the label height so the longer error text fits once the port controls
                 // are hidden.
                 lblMsg.Height = lblMsg.Height * 2;
 
                 // Centers the remaining button in the footer. Example: (448 - 95) / 2 = 176.
                 btnCancel.Left = (pnlFooter.Width - btnCancel.Width) / 2;
-                btnCancel.Text = Resources.CHANGESERVERPORT_ERRMSG_BUTTON_OK;
+                btnCancel.Text = ixroza.RemoteAccess.ExpertI.Resources.CHANGESERVERPORT_ERRMSG_BUTTON_OK;
             }
         }
 
@@ -154,8 +154,8 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
         [SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors", Justification = "Legacy code.")]
         private void InitializeComponent()
         {
-            btnOK = new ALRAREL.ALRARELButton();
-            btnCancel = new ALRAREL.ALRARELButton();
+            btnOK = new SHUI.SHUIButton();
+            btnCancel = new SHUI.SHUIButton();
             pnlFooter = new Panel();
             lblTitle = new Label();
             pnlContent = new Panel();

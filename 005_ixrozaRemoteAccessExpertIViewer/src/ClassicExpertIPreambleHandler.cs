@@ -173,11 +173,11 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 trace.Info("connecting to server '{0}'", new object[] { connInfo.ServerResolved });
                 myCommu.Connect(connInfo);
                 string detailedInformation = null;
-                int result = myCommu.ReadMessage(ref detailedInformation, defTimeoutMs);                   /* receive response */
+                int result = myCommu.ReadMessage(out detailedInformation, defTimeoutMs);                   /* receive response */
 
                 // Any code other than the welcome message, including whatever ReadMessage returns
                 // on timeout, is reported as MissingWelcomeMessage.
-                if (result != MessageCodes.PAR_WELCOME)
+                if (result != ClassicControlCommunication.MESSAGE_CODE_WELCOME)
                 {
                     trace.Info("Invalid message code '{0}' received", new object[] { result });
                     return new ClassicExpertIPreambleHandler.PreambleResult(PreambleResultCode.MissingWelcomeMessage);
@@ -291,27 +291,27 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 string detailedResultInformation = null;
 
                 // Evaluate response from host.
-                int response = myCommu.ReadMessage(ref detailedResultInformation, connectionTimeoutMs);
+                int response = myCommu.ReadMessage(out detailedResultInformation, connectionTimeoutMs);
 
                 // Only ACCEPT yields Accepted. DENY, DISABLED and BUSY all map to RequestDenied,
                 // distinguished by ReasonCode. Any other code, including a timeout, becomes
                 // MissingRequestResultMessage.
                 switch (response)
                 {
-                    case MessageCodes.PAR_ACCEPT:
+                    case ClassicControlCommunication.MESSAGE_CODE_REQUEST_ACCEPT:
                         {
                             trace.Info("connection accepted");
                             return new ClassicExpertIPreambleHandler.PreambleResult(PreambleResultCode.Accepted);
                         }
 
-                    case MessageCodes.PAR_DENY:
+                    case ClassicControlCommunication.MESSAGE_CODE_REQUEST_DENIED:
                         {
                             ClassicExpertIPreambleHandler.PreambleResult r = CreateConnectionDeniedResult(PreambleResultCode.RequestDenied, detailedResultInformation);
                             trace.Info("connection denied with result {0}", new object[] { r });
                             return r;
                         }
 
-                    case MessageCodes.PAR_DISABLED:
+                    case ClassicControlCommunication.MESSAGE_CODE_DISABLED:
                         {
                             // A client which is waiting to establish a real VNC session for MMS connection
                             // might be not only denied but disabled so that we shall - in theory - not attempt to re-connect.
@@ -324,7 +324,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                                         response.ToString());
                         }
 
-                    case MessageCodes.PAR_BUSY:
+                    case ClassicControlCommunication.MESSAGE_CODE_BUSY:
                         {
                             // A client which is waiting to establish a real VNC session for MMS connection
                             // might be busy - this could be e.g. due to several failed PIN attempts. We however still

@@ -5,6 +5,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
    using System.Collections.Generic;
    using System.Diagnostics;
    using ixroza.RemoteAccess.ExpertI.Internal.Connect;
+   using ixroza.RemoteAccess.ExpertI.Internal.Security;
    using System.IO;
 
    /// <summary>
@@ -302,7 +303,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
       /// <returns>Help Text</returns>
       internal static string GetCommandLineHelpText()
       {
-         return Properties.Resources.HELPTEXT;
+         return Resources.HELPTEXT;
       }
    }
 }

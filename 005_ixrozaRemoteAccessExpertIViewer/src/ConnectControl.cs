@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 using System.Text;
 
 using ixroza.RemoteAccess.ExpertI.Internal.Connect;
-using SHUI;
+using ixroza.RemoteAccess.ExpertI.Internal.Security;
 
 using Resources = ixroza.RemoteAccess.ExpertI.Viewer.Resources;
 
@@ -88,8 +88,8 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 myFontAndColorHandler = fontAndColorHandler;
 
                 InitializeComponent();
-                SHUI.SHUI.RoundElementUpperRight(lblColTitleQuality);
-                SHUI.SHUI.RoundElementUpperLeft(lblColTitleConnection);
+                SHUI.RoundElementUpperRight(lblColTitleQuality);
+                SHUI.RoundElementUpperLeft(lblColTitleConnection);
 
                 myFontAndColorHandler.SetButtonStyle(btnCancel, btnConnect);
                 myFontAndColorHandler.SetListConnectionStyle(lstConnections, lblColTitleConnection, lblColTitleQuality);

@@ -74,7 +74,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                         Dock = DockStyle.Fill,
                         SizeMode = this.ImageDisplayMode,
                         BackColor = Color.Transparent,
-                        Image = Properties.Resources.Monitor_Setup,
+                        Image = Resources.Monitor_Setup,
                     };
 
                     monDescr.SelectionPanel = new Panel
@@ -191,7 +191,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
             {
                 for (int i = 0; i < this.myMonitorList.Count; i++)
                 {
-                    if (this.myMonitorList[i].Snapshot.Image != Properties.Resources.Monitor_Setup)
+                    if (this.myMonitorList[i].Snapshot.Image != Resources.Monitor_Setup)
                     {
                         Image img = this.myMonitorList[i].Snapshot.Image;
                         // The image is detached from the PictureBox before it is disposed, so the

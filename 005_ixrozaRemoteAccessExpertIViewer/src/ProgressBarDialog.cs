@@ -181,7 +181,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
 				};
 				fontAndColorHandler.SetProgressBarStyle(myProgressBar);
 				// Help is offered only when the connection carries a non-zero context.
-				btnDlgHelp.Visible = (connInfo.Context != IntPtr.Zero);
+				btnDlgHelp.Visible = (connInfo.Context != default(DeploymentContext));
 			}
 		}
 

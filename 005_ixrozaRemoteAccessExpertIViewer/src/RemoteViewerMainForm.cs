@@ -1,5 +1,6 @@
 using ixroza.RemoteAccess.ExpertI;
 using ixroza.RemoteAccess.ExpertI.Internal.Connect;
+using ixroza.RemoteAccess.ExpertI.Internal.Security;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -319,9 +320,9 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 Int32 thisProcessId = Process.GetCurrentProcess().Id;
 
                 // open communication objects having process id in the name
-                myRemoteViewerStartupSynchCommunication = new RemoteViewerEventCommunication("RemoteViewerStartupSynchEventName", thisProcessId, isPreexistent: false);
+                myRemoteViewerStartupSynchCommunication = new RemoteViewerEventCommunication("RemoteViewerStartupSynchEventName", thisProcessId, multipleInvocations: false);
 
-                myRemoteViewerShutdownCommunication = new RemoteViewerEventCommunication("RemoteViewerShutdownEventName", thisProcessId, isPreexistent: false);
+                myRemoteViewerShutdownCommunication = new RemoteViewerEventCommunication("RemoteViewerShutdownEventName", thisProcessId, multipleInvocations: false);
                 // An external signal of the per-process shutdown event closes this form.
                 myRemoteViewerShutdownCommunication.LaunchWait(this,
                     () =>
@@ -1264,7 +1265,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 {
                     using (ClassicExpertIPreambleHandler preambleHandler = new ClassicExpertIPreambleHandler(maxServerVersion, controlPort))
                     {
-                        ClassicExpertIPreambleHandler.PreambleResult connectionResult = preambleHandler.Connect(connInfo, configure: false, timeoutMs: timeout, preambleTimeoutMs: connectionRequestTimeout, classicImageCallupParameter: myClassicImageCallupParameter);
+                        ClassicExpertIPreambleHandler.PreambleResult connectionResult = preambleHandler.Connect(connInfo, viewOnly: false, defTimeoutMs: timeout, connectionTimeoutMs: connectionRequestTimeout, imageCallupParameter: myClassicImageCallupParameter);
                         // Any result other than Accepted is returned as is. Exceptions during the
                         // preamble are turned into ExceptionOccurred.
                         if (connectionResult.Result != ClassicExpertIPreambleHandler.PreambleResultCode.Accepted)
@@ -1311,13 +1312,13 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 // by later instances. It is reset on shutdown or failure.
                 if (!mySkipDuplicateConnectionCheck)
                 {
-                    myRemoteViewerConnectionIdentCommunication = new RemoteViewerEventCommunication("RemoteViewerConnectionIdentEventName", connInfo.ServerResolved, isPreexistent: false);
+                    myRemoteViewerConnectionIdentCommunication = new RemoteViewerEventCommunication("RemoteViewerConnectionIdentEventName", connInfo.ServerResolved, multipleInvocations: false);
                     myRemoteViewerConnectionIdentCommunication.Signal(); // signal that remote viewer running for selected server
                 }
 
                 // Another instance of the same server signals this event to bring this window to
                 // the front.
-                myRemoteViewerSetForegroundCommunication = new RemoteViewerEventCommunication("RemoteViewerSetForegroundEventName", connInfo.ServerResolved, isPreexistent: true);
+                myRemoteViewerSetForegroundCommunication = new RemoteViewerEventCommunication("RemoteViewerSetForegroundEventName", connInfo.ServerResolved, multipleInvocations: true);
                 myRemoteViewerSetForegroundCommunication.LaunchWait(
                     this,
                     () =>
@@ -1325,7 +1326,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                         WindowsApi.SetForegroundWindow(this.Handle); // for Vista or later this is not sufficient to make a window foreground
                     });
 
-                myRemoteViewerCloseCommunication = new RemoteViewerEventCommunication("RemoteViewerCloseEventName", connInfo.ServerResolved, isPreexistent: false);
+                myRemoteViewerCloseCommunication = new RemoteViewerEventCommunication("RemoteViewerCloseEventName", connInfo.ServerResolved, multipleInvocations: false);
                 myRemoteViewerCloseCommunication.LaunchWait(
                     this,
                     () =>
@@ -3114,7 +3115,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                     return false;
                 }
 
-                using (RemoteViewerEventCommunication evComm = new RemoteViewerEventCommunication("RemoteViewerConnectionIdentEventName", connInfo.ServerResolved, isPreexistent: false))
+                using (RemoteViewerEventCommunication evComm = new RemoteViewerEventCommunication("RemoteViewerConnectionIdentEventName", connInfo.ServerResolved, multipleInvocations: false))
                 {
                     // check whether remote viewer for same server has already been started
                     if (evComm.IsValid())
@@ -3138,7 +3139,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 // the front when it is allowed to.
                 if (WindowsApi.AllowSetForegroundWindow(WindowsApi.ASFW_ANY))
                 {
-                    using (RemoteViewerEventCommunication evComm = new RemoteViewerEventCommunication("RemoteViewerSetForegroundEventName", connInfo.ServerResolved, isPreexistent: false))
+                    using (RemoteViewerEventCommunication evComm = new RemoteViewerEventCommunication("RemoteViewerSetForegroundEventName", connInfo.ServerResolved, multipleInvocations: false))
                     {
                         if (evComm.IsValid())
                         {
