@@ -15,39 +15,31 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
     {
         private static readonly RVTraceDomain myTraceDomain = new RVTraceDomain(typeof(ConnectDialog));
 
-        private readonly ConnectControl myConnectControl;
-
         internal ConnectDialog(ConnectionInfo connInfo, FontAndColorHandler fontAndColorHandler)
-            : base(fontAndColorHandler, new Size(572, 420), false, 11772, 11773, RemoteAccessConstants.ConnectHelpID)
+            : base(fontAndColorHandler, new Size(572, 420), false, RemoteViewerVncPanel.ID_CONNECTSETTINGSDIALOGSHOWN, RemoteViewerVncPanel.ID_CONNECTSETTINGSDIALOGCLOSED, RemoteAccessConstants.ConnectHelpID)
         {
             using (new RVTrace(myTraceDomain, "ConnectDialog"))
             {
                 Name = "ConnectDialog";
                 lblTitle.Text = Text = Resources.CONNECTIONSETTING_CAPTION;
 
-                myConnectControl = new ConnectControl(fontAndColorHandler, connInfo) { Dock = DockStyle.Fill };
-                myConnectControl.AuthenticationRequired += (sender, e) =>
+                ConnectControl connectControl = new ConnectControl(fontAndColorHandler, connInfo) { Dock = DockStyle.Fill };
+                connectControl.AuthenticationRequired += (sender, e) =>
                 {
                     DialogResult = DialogResult.OK;
                     Close();
                 };
-                myConnectControl.Cancel += (sender, e) =>
+                connectControl.Cancel += (sender, e) =>
                 {
                     DialogResult = DialogResult.Cancel;
                     Close();
                 };
-                myConnectControl.RemoteAccessHelpRequested += OnHelpRequested;
-                pnlContent.Controls.Add(myConnectControl);
-            }
-        }
+                connectControl.RemoteAccessHelpRequested += OnHelpRequested;
+                pnlContent.Controls.Add(connectControl);
 
-        /// <summary>
-        /// The host window is passed on to the control, whose add and edit dialogs report to it.
-        /// </summary>
-        internal new IntPtr WindowHost
-        {
-            get { return base.WindowHost; }
-            set { base.WindowHost = myConnectControl.WindowHost = value; }
+                // The control's add and edit dialogs report to the host window the caller set.
+                Shown += (sender, e) => connectControl.WindowHost = WindowHost;
+            }
         }
     }
 }

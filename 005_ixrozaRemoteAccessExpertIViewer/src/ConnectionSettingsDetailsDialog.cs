@@ -24,13 +24,13 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
         internal ConnectionSetting Settings { get; private set; }
 
         internal ConnectionSettingsDetailsDialog(ConnectionSetting setting, DeploymentContext context, FontAndColorHandler fontAndColorHandler)
-            : base(fontAndColorHandler, new Size(498, 188), true, 11774, 11775, RemoteAccessConstants.ConnectHelpID)
+            : base(fontAndColorHandler, new Size(498, 188), true, RemoteViewerVncPanel.ID_CONNECTSETTINGSDETAILSDIALOGSHOWN, RemoteViewerVncPanel.ID_CONNECTSETTINGSDETAILSDIALOGCLOSED, RemoteAccessConstants.ConnectHelpID)
         {
             using (new RVTrace(myTraceDomain, "ConnectionSettingsDetailsDialog"))
             {
                 Name = "ConnectionSettingsDetailsDialog";
-                // A new entry starts with high quality, as the INI import does.
-                Settings = setting ?? new ConnectionSetting(null) { Name = string.Empty, Server = string.Empty, Quality = ConnectionSetting.QualityValues.High };
+                // A new entry starts empty with high quality (the first value), as the INI import does.
+                Settings = setting ?? new ConnectionSetting();
                 lblTitle.Text = Text = setting == null ? LibResources.CONNSETTING_NEWSETTING_CAPTION : LibResources.CONNSETTING_EDITSETTING_CAPTION;
                 btnDlgHelp.Visible = context != default(DeploymentContext);
 
@@ -80,7 +80,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
             // AuthenticationDialog.
             Panel background = new Panel { Location = new Point(197, top), Size = new Size(280, 22) };
             textBox.BorderStyle = BorderStyle.None;
-            textBox.Text = value ?? string.Empty;
+            textBox.Text = value;
             myFontAndColorHandler.SetTextBoxStyle(textBox, background);
             textBox.SetBounds(199, top + (background.Height / 2) - (textBox.Height / 2), 276, textBox.Height);
             pnlContent.Controls.Add(textBox);

@@ -17,7 +17,6 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
 
         private readonly int myShownMessage;
         private readonly int myClosedMessage;
-        private readonly string myHelpID;
         private Point myLastMouseDownPosition;
         private bool myIsMouseDown;
         private bool myIsEmbbededInHostingWindow;
@@ -43,7 +42,6 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 myFontAndColorHandler = fontAndColorHandler;
                 myShownMessage = shownMessage;
                 myClosedMessage = closedMessage;
-                myHelpID = helpID;
 
                 SuspendLayout();
                 int width = contentSize.Width;
@@ -66,7 +64,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 btnDlgHelp.Image = LibResources.Help_Dialog;
                 btnDlgCancel.Image = LibResources.Close_Dialog;
                 btnDlgHelp.Visible = helpID != null;
-                btnDlgHelp.Click += (sender, e) => OnHelpRequested(this, new RemoteAccessDialogHelpEventArgs(new Guid(myHelpID)));
+                btnDlgHelp.Click += (sender, e) => OnHelpRequested(this, new RemoteAccessDialogHelpEventArgs(new Guid(helpID)));
                 btnDlgCancel.Click += (sender, e) =>
                 {
                     DialogResult = DialogResult.Cancel;
@@ -142,7 +140,6 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 // Like the other dialogs: a reply of 1 from the host means the dialog is embedded
                 // and must not be dragged.
                 myIsEmbbededInHostingWindow = RemoteViewerMainForm.SendMessageToWindowHost(WindowHost, myShownMessage, Handle) == 1;
-                LastClientRectangle = Bounds;
             }
         }
 
@@ -170,7 +167,6 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
             {
                 // The label moves with the form, so the grab point stays where it was.
                 Location = new Point(Left + e.X - myLastMouseDownPosition.X, Top + e.Y - myLastMouseDownPosition.Y);
-                LastClientRectangle = Bounds;
             }
         }
     }

@@ -6,15 +6,15 @@ using System.Windows.Forms;
 namespace ixroza.RemoteAccess.ExpertI.Viewer
 {
     /// <summary>
-    /// Shows the help text of a topic: the viewer resource named "HELP_" plus the topic ID in
-    /// upper case. A topic without text shows the help error message.
+    /// Help of a topic. The viewer carries no help texts, so every topic shows the help error
+    /// message naming it.
     /// </summary>
     internal class HelpDialog : DialogFrame
     {
         private static readonly RVTraceDomain myTraceDomain = new RVTraceDomain(typeof(HelpDialog));
 
         internal HelpDialog(Guid helpID, FontAndColorHandler fontAndColorHandler)
-            : base(fontAndColorHandler, new Size(498, 220), true, 11770, 11771, null)
+            : base(fontAndColorHandler, new Size(498, 220), true, RemoteViewerVncPanel.ID_MESSAGEWINDOWSHOWN, RemoteViewerVncPanel.ID_MESSAGEWINDOWCLOSED, null)
         {
             using (RVTrace trace = new RVTrace(myTraceDomain, "HelpDialog"))
             {
@@ -22,8 +22,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 Name = "HelpDialog";
                 lblTitle.Text = Text = Resources.HELP_CAPTION;
 
-                string helpText = Resources.ResourceManager.GetString("HELP_" + helpID.ToString("D").ToUpperInvariant())
-                    ?? string.Format(CultureInfo.CurrentCulture, Resources.HELP_ERRMSG, helpID);
+                string helpText = string.Format(CultureInfo.CurrentCulture, Resources.HELP_ERRMSG, helpID);
                 Label lblHelp = new Label { Name = "lblHelp", Text = helpText, Location = new Point(20, 20), Size = new Size(460, 185), UseMnemonic = false };
                 fontAndColorHandler.SetStandardTextStyle(lblHelp);
                 pnlContent.Controls.Add(lblHelp);

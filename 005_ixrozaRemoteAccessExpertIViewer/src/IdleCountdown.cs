@@ -21,7 +21,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
         private int myRemainingSec;
 
         internal IdleCountdown(int idleSec, RemoteViewerMainForm mainForm, int closeDelaySec, FontAndColorHandler fontAndColorHandler)
-            : base(fontAndColorHandler, new Size(498, 120), true, 11776, 11777, null)
+            : base(fontAndColorHandler, new Size(498, 120), true, RemoteViewerVncPanel.ID_IDLECOUNTDOWNDIALOGSHOWN, RemoteViewerVncPanel.ID_IDLECOUNTDOWNDIALOGCLOSED, null)
         {
             using (new RVTrace(myTraceDomain, "IdleCountdown"))
             {

@@ -22,13 +22,13 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
         }
 
         internal MessageDialog(FontAndColorHandler fontAndColorHandler, Image icon, bool okButtonOnly, string messageResourceID, object[] messageArgs, string rootCauseMessageFormat, params object[] rootCauseMessageArgs)
-            : base(fontAndColorHandler, new Size(498, 160), true, 11770, 11771, null)
+            : base(fontAndColorHandler, new Size(498, 160), true, RemoteViewerVncPanel.ID_MESSAGEWINDOWSHOWN, RemoteViewerVncPanel.ID_MESSAGEWINDOWCLOSED, null)
         {
             using (RVTrace trace = new RVTrace(myTraceDomain, "MessageDialog"))
             {
                 if (rootCauseMessageFormat != null)
                 {
-                    trace.Info(rootCauseMessageFormat, rootCauseMessageArgs ?? new object[0]);
+                    trace.Info(rootCauseMessageFormat, rootCauseMessageArgs);
                 }
 
                 Name = "MessageDialog";

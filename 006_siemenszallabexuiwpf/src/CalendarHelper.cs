@@ -10,7 +10,7 @@ namespace siemens.zallabex.ui.wpf
     /// Date comparisons and texts of the calendar pages. Dates are always Gregorian: a culture
     /// whose own calendar is another one gives its names and numbers on a Gregorian calendar.
     /// </summary>
-    internal static class CalendarHelper
+    public static class CalendarHelper
     {
         /// <summary>
         /// Compares the days only; the time of day is ignored.

@@ -19,16 +19,5 @@ namespace siemens.zallabex.ui.wpf
             get { return (bool)GetValue(IsItemSelectedProperty); }
             set { SetValue(IsItemSelectedProperty, value); }
         }
-
-        protected override DependencyObject GetContainerForItemOverride()
-        {
-            // Nested entries get the same container, as UXMenuItem casts every child to it.
-            return new UXMenuSubItem();
-        }
-
-        protected override bool IsItemItsOwnContainerOverride(object item)
-        {
-            return item is UXMenuSubItem;
-        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Media;
@@ -16,11 +17,7 @@ namespace siemens.zallabex.ui.wpf
         /// </summary>
         public static DependencyObject GetParentObject(DependencyObject child)
         {
-            if (child == null) return null;
-            if (child is ContentElement contentElement)
-                return ContentOperations.GetParent(contentElement) ?? (contentElement as FrameworkContentElement)?.Parent;
-            DependencyObject parent = (child is Visual || child is System.Windows.Media.Media3D.Visual3D) ? VisualTreeHelper.GetParent(child) : null;
-            return parent ?? (child as FrameworkElement)?.Parent;
+            return UXComboBox.FindParent(child) ?? (child as FrameworkElement)?.Parent;
         }
 
         /// <summary>
@@ -39,16 +36,7 @@ namespace siemens.zallabex.ui.wpf
         /// </summary>
         public static T FindChild<T>(DependencyObject parent, string childName) where T : DependencyObject
         {
-            if (parent == null) return null;
-            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
-            {
-                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
-                if (child is T found && (child as FrameworkElement)?.Name == childName)
-                    return found;
-                T descendant = FindChild<T>(child, childName);
-                if (descendant != null) return descendant;
-            }
-            return null;
+            return FindDescendant<T>(parent, child => (child as FrameworkElement)?.Name == childName);
         }
 
         /// <summary>
@@ -56,11 +44,16 @@ namespace siemens.zallabex.ui.wpf
         /// </summary>
         public static T FindChildOfType<T>(DependencyObject parent) where T : DependencyObject
         {
+            return FindDescendant<T>(parent, child => true);
+        }
+
+        private static T FindDescendant<T>(DependencyObject parent, Func<T, bool> match) where T : DependencyObject
+        {
             if (parent == null) return null;
             for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
             {
                 DependencyObject child = VisualTreeHelper.GetChild(parent, i);
-                T found = child as T ?? FindChildOfType<T>(child);
+                T found = child is T candidate && match(candidate) ? candidate : FindDescendant(child, match);
                 if (found != null) return found;
             }
             return null;

@@ -314,7 +314,7 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
                     localInfo.InstalledVersion = this.InstallerInfo.InstallerVersion;
                     localInfo.ProductVersion = this.InstallerInfo.ProductVersion;
                     // The result of the store call is assigned but not inspected, and the method
-                    // returns Proceed either way.
+                    // returns CONTINUE either way.
                     binaryOperationResult = this.BinaryFileOperation.StoreDataToBinaryFile(localInfo);
                 }
             }
@@ -363,7 +363,7 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
             if (!this.InstallerInfo.IsInstallerOfflineModeActivated)
             {
                 PreConditionBasedInstallationFlag result = this.PerformInternetCheck();
-                // Only Block stops here; any other result falls through to the process check.
+                // Only CANCEL stops here; any other result falls through to the process check.
                 if (result == PreConditionBasedInstallationFlag.CANCEL)
                 {
                     return result;
@@ -510,7 +510,7 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
 
             string hardwareCheckMessage = this.SystemHardwareInformation.IsRequiredHardwareAvailable();
 
-            // Missing hardware only warns the user; both branches return Proceed.
+            // Missing hardware only warns the user; both branches return CONTINUE.
             if (!string.IsNullOrEmpty(hardwareCheckMessage))
             {
                 this.UIDispatcher.Invoke(() => { this.MessageBoxProvider.ShowMessage(Resources.MessageBox_Title_HardwareCheck, hardwareCheckMessage, "warn"); });

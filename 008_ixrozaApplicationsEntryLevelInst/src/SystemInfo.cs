@@ -30,7 +30,7 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
         /// <summary>
         /// Minimum number of processor cores (8 core Xeon Silver 4110 or similar)
         /// </summary>
-        private const int RequiredProcessorCores = 8;
+        private const ulong RequiredProcessorCores = 8;
 
         /// <summary>
         /// Minimum installed physical memory (32 GB)
@@ -148,30 +148,12 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
 
         public bool IsRequiredProcessorAvailable()
         {
-            int cores = 0;
-            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("select NumberOfCores from Win32_Processor"))
-            {
-                foreach (ManagementBaseObject processor in searcher.Get())
-                {
-                    cores += Convert.ToInt32(processor["NumberOfCores"], CultureInfo.InvariantCulture);
-                }
-            }
-
-            return cores >= RequiredProcessorCores;
+            return SumOverWmi("NumberOfCores", "Win32_Processor") >= RequiredProcessorCores;
         }
 
         public bool IsRequiredRAMAvailable()
         {
-            ulong capacity = 0;
-            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("select Capacity from Win32_PhysicalMemory"))
-            {
-                foreach (ManagementBaseObject memory in searcher.Get())
-                {
-                    capacity += Convert.ToUInt64(memory["Capacity"], CultureInfo.InvariantCulture);
-                }
-            }
-
-            return capacity >= RequiredPhysicalMemory;
+            return SumOverWmi("Capacity", "Win32_PhysicalMemory") >= RequiredPhysicalMemory;
         }
 
         public bool IsGpuDriverExits()
@@ -203,6 +185,23 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
             bool choice = false;
             this.UIDispatcher.Invoke(() => { choice = this.MessageBoxProvider.ShowChoice(Resources.MessageBox_Title_Installation, Resources.MessageBox_Content_InternetCheckError, Resources.ButtonCaption_Retry, Resources.ButtonCaption_Cancel, "error"); });
             return choice ? Constants.RETRY : Constants.CANCEL;
+        }
+
+        /// <summary>
+        /// Adds up one property over every instance of a WMI class, e.g. the cores of all processors.
+        /// </summary>
+        private static ulong SumOverWmi(string property, string wmiClass)
+        {
+            ulong sum = 0;
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("select " + property + " from " + wmiClass))
+            {
+                foreach (ManagementBaseObject instance in searcher.Get())
+                {
+                    sum += Convert.ToUInt64(instance[property], CultureInfo.InvariantCulture);
+                }
+            }
+
+            return sum;
         }
 
         private object GetWindowsVersionValue(string name)

@@ -121,7 +121,8 @@ namespace DistributionServiceStandIn
             }
             else if (Match(path, "clientRegistrations/*/*"))
             {
-                Reply(context, Registration(smn, path[2]) == null ? 404 : 200, Registration(smn, path[2]) == null ? (object)"No registration for this host" : Endpoint(Product(smn)));
+                bool registered = Registration(smn, path[2]) != null;
+                Reply(context, registered ? 200 : 404, registered ? Endpoint(Product(smn)) : (object)"No registration for this host");
             }
             else if (Match(path, "MigrateHostId") && post)
             {

@@ -1,7 +1,6 @@
 // Stand-in for Microsoft.Xaml.Behaviors.Behavior<T> of the Microsoft.Xaml.Behaviors library
 // (Microsoft.Xaml.Behaviors.Wpf is not served by the package registry); only the members the WPF
 // control library (006) calls: AssociatedObject, OnAttached, and Attach to join a behavior to its object.
-using System;
 using System.Windows;
 
 namespace Microsoft.Xaml.Behaviors
@@ -16,9 +15,7 @@ namespace Microsoft.Xaml.Behaviors
 
         public void Attach(DependencyObject dependencyObject)
         {
-            if (AssociatedObject != null)
-                throw new InvalidOperationException("The behavior is already attached to an object.");
-            AssociatedObject = dependencyObject as T ?? throw new InvalidOperationException("The behavior cannot be attached to an object of type " + dependencyObject?.GetType() + ".");
+            AssociatedObject = (T)dependencyObject;
             OnAttached();
         }
 

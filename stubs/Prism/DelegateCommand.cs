@@ -30,11 +30,6 @@ namespace Prism.Commands
             myExecuteMethod();
         }
 
-        public bool CanExecute()
-        {
-            return myCanExecuteMethod();
-        }
-
         /// <summary>
         /// Tells the listeners to ask CanExecute again, on the thread that built the command.
         /// </summary>
@@ -62,7 +57,7 @@ namespace Prism.Commands
 
         bool ICommand.CanExecute(object parameter)
         {
-            return CanExecute();
+            return myCanExecuteMethod();
         }
     }
 }

@@ -1,9 +1,7 @@
 using System.Windows;
 
 // The default styles of the controls that override DefaultStyleKey are in Themes/Generic.xaml of
-// this assembly; there are no per-system-theme dictionaries. Compiled where WPF runs (Windows):
-// Mono cannot resolve this WPF attribute and aborts when a friend assembly (InternalsVisibleTo,
-// the tests) reaches the library's internals.
-#if WPF_THEMEINFO
+// this assembly; there are no per-system-theme dictionaries. Mono, which runs the tests here, has
+// no WPF: with this attribute present it aborts the run when a test calls an internal member of
+// this assembly, and skips the whole test assembly when a test attribute holds one of its types.
 [assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
-#endif

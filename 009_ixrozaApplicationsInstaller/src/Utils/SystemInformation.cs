@@ -16,19 +16,11 @@ namespace ixroza.Applications.Installer.Utils
     internal sealed class SystemInformation : ISystemInformation
     {
         private const string UacPolicyKey = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Policies\\System";
-        private IRegistry myRegistry;
-
-        internal IApplicationContext Context { get; set; }
-
-        internal IRegistry RegistryHelper
-        {
-            get => myRegistry ?? (myRegistry = new RegistryWrapper(Context));
-            set => myRegistry = value;
-        }
+        private readonly IRegistry myRegistry;
 
         public SystemInformation(IApplicationContext context)
         {
-            Context = context;
+            myRegistry = new RegistryWrapper(context);
         }
 
         public DriveMemoryInformation GetFreeBytesAvailable(string rootFolder)
@@ -120,13 +112,13 @@ namespace ixroza.Applications.Installer.Utils
         public bool IsUACLevelHasNeverNotify()
         {
             // Never notify: administrators are neither asked nor sent to the secure desktop.
-            return Convert.ToInt32(RegistryHelper.GetValueFromRegistry(RegistryHive.LocalMachine, RegistryView.Registry64, UacPolicyKey, "ConsentPromptBehaviorAdmin") ?? -1) == 0
-                && Convert.ToInt32(RegistryHelper.GetValueFromRegistry(RegistryHive.LocalMachine, RegistryView.Registry64, UacPolicyKey, "PromptOnSecureDesktop") ?? -1) == 0;
+            return Convert.ToInt32(myRegistry.GetValueFromRegistry(RegistryHive.LocalMachine, RegistryView.Registry64, UacPolicyKey, "ConsentPromptBehaviorAdmin") ?? -1) == 0
+                && Convert.ToInt32(myRegistry.GetValueFromRegistry(RegistryHive.LocalMachine, RegistryView.Registry64, UacPolicyKey, "PromptOnSecureDesktop") ?? -1) == 0;
         }
 
         public bool IsUACEnabled()
         {
-            return Convert.ToInt32(RegistryHelper.GetValueFromRegistry(RegistryHive.LocalMachine, RegistryView.Registry64, UacPolicyKey, "EnableLUA") ?? 0) == 1;
+            return Convert.ToInt32(myRegistry.GetValueFromRegistry(RegistryHive.LocalMachine, RegistryView.Registry64, UacPolicyKey, "EnableLUA") ?? 0) == 1;
         }
 
         private static bool DriveExists(string path)

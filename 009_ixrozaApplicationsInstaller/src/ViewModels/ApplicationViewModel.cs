@@ -3,7 +3,6 @@ namespace ixroza.Applications.Installer.ViewModels
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
-    using System.ComponentModel;
     using System.Globalization;
     using System.IO;
     using System.Linq;
@@ -14,6 +13,7 @@ namespace ixroza.Applications.Installer.ViewModels
     using System.Xml.Linq;
     using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
     using Prism.Commands;
+    using Prism.Mvvm;
     using ixroza.Applications.Installer.Distribution.Contract;
     using ixroza.Applications.Installer.Extensibility;
     using ixroza.Applications.Installer.Utils;
@@ -23,7 +23,7 @@ namespace ixroza.Applications.Installer.ViewModels
     /// State of the setup wizard shared by the pages, the commands and the engine events; the data
     /// context of the main window and of every page.
     /// </summary>
-    internal sealed class ApplicationViewModel : IApplicationContext, ICommand, IExternalResourcesProperty, IRegistrationInformation, INotifyPropertyChanged
+    internal sealed class ApplicationViewModel : BindableBase, IApplicationContext, ICommand, IExternalResourcesProperty, IRegistrationInformation
     {
         /// <summary>
         /// Length of an activation code (ViewNGo ID) as the user types it.
@@ -51,7 +51,6 @@ namespace ixroza.Applications.Installer.ViewModels
         private string myEmail;
         private string myViewNGoId;
         private bool myEulaSelectionStatus;
-        private ISystemInformation mySystemInformation;
 
         public ApplicationViewModel(IBootstrapperEngine bootstrapper, IDispatcher uiDispatcher)
         {
@@ -64,9 +63,8 @@ namespace ixroza.Applications.Installer.ViewModels
             ChainOptionalPackageCurrentState = new Dictionary<string, bool>();
             CurrentInstallerVersion = WixInformation.GetVersionVariables("WixBundleVersion");
             WixBundleLog = WixInformation.GetVariableValue("WixBundleLog");
+            SystemInformation = new SystemInformation(this);
         }
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         #region Plumbing set by the start
 
@@ -84,11 +82,7 @@ namespace ixroza.Applications.Installer.ViewModels
 
         public IDistributionServicePlugin DistributionServicePlugin { get; set; }
 
-        internal ISystemInformation SystemInformation
-        {
-            get => mySystemInformation ?? (mySystemInformation = new SystemInformation(this));
-            set => mySystemInformation = value;
-        }
+        internal ISystemInformation SystemInformation { get; }
 
         #endregion
 
@@ -112,7 +106,7 @@ namespace ixroza.Applications.Installer.ViewModels
             set
             {
                 SetProperty(ref myProgressIsThinking, value);
-                OnPropertyChanged(nameof(IsProgressIndeterminate));
+                RaisePropertyChanged(nameof(IsProgressIndeterminate));
                 RaiseAllCommandsCanExecuteChanged();
             }
         }
@@ -129,7 +123,7 @@ namespace ixroza.Applications.Installer.ViewModels
             set
             {
                 SetProperty(ref myProgressInfoMessage, value);
-                OnPropertyChanged(nameof(IsProgressMessageHaveText));
+                RaisePropertyChanged(nameof(IsProgressMessageHaveText));
             }
         }
 
@@ -151,7 +145,7 @@ namespace ixroza.Applications.Installer.ViewModels
             set
             {
                 SetProperty(ref myProgressCount, value);
-                OnPropertyChanged(nameof(IsProgressIndeterminate));
+                RaisePropertyChanged(nameof(IsProgressIndeterminate));
             }
         }
 
@@ -653,16 +647,5 @@ namespace ixroza.Applications.Installer.ViewModels
         }
 
         #endregion
-
-        private void SetProperty<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
-        {
-            field = value;
-            OnPropertyChanged(propertyName);
-        }
-
-        private void OnPropertyChanged(string propertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
     }
 }

@@ -9,11 +9,11 @@ namespace ixroza.Applications.Installer.ViewModels
     {
         private readonly ixroza.Applications.EntryLevel.Installer.Contracts.RegistryWrapper myReader = new ixroza.Applications.EntryLevel.Installer.Contracts.RegistryWrapper();
 
-        internal IApplicationContext Context { get; set; }
-
+        /// <summary>
+        /// Callers hand over the installer's context; reading and writing the registry needs none of it.
+        /// </summary>
         public RegistryWrapper(IApplicationContext context)
         {
-            Context = context;
         }
 
         public object GetValueFromRegistry(RegistryHive registryHive, RegistryView registryView, string subKeyname, string keyname)

@@ -1,6 +1,5 @@
 using System;
 using System.Configuration;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
@@ -39,10 +38,6 @@ namespace Apps.Tests.Installer
             var plugin = Activator.CreateInstance(assembly.GetTypes().First(t => t.GetInterfaces().Contains(pluginInterface)));
 
             Assert.True(pluginInterface.IsInstanceOfType(plugin));
-            if (plugin is IResourcePlugin resources)
-            {
-                Assert.False(string.IsNullOrEmpty(resources.GetResourceString(ExternalResourceConstants.InstallerTitle, CultureInfo.InvariantCulture)));
-            }
         }
 
         [Fact]

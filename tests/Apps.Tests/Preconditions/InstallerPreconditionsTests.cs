@@ -87,7 +87,7 @@ namespace Apps.Tests.Preconditions
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/api/";
+            string url = "http://" + listener.LocalEndpoint + "/api/";
             listener.Stop();
             plugin.SystemInfo = new SystemInfo(plugin.Log, plugin.UIDispatcher)
             {

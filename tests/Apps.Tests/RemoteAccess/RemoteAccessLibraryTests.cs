@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using ixroza.RemoteAccess.ExpertI;
 using ixroza.RemoteAccess.ExpertI.Internal.Security;
 using Xunit;

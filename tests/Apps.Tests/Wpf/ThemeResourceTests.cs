@@ -43,10 +43,12 @@ namespace Apps.Tests.Wpf
         public void FontFoldersHoldAFont()
         {
             List<string> names = ResourceNames(typeof(FontProvider).Assembly);
+            // The library's font settings (Fonts/Font.Designer.cs) are internal to it: read by reflection.
+            object font = typeof(FontManager).Assembly.GetType("siemens.zallabex.ui.wpf.Fonts.Font").GetProperty("Default").GetValue(null);
 
-            foreach (string folder in new[] { Font.Default.FontFamilyBasePath, Font.Default.BoldFontFamilyBasePath })
+            foreach (string setting in new[] { "FontFamilyBasePath", "BoldFontFamilyBasePath" })
             {
-                string prefix = PartName(folder);
+                string prefix = PartName((string)font.GetType().GetProperty(setting).GetValue(font));
                 Assert.Contains(names, n => n.StartsWith(prefix) && n.IndexOf('/', prefix.Length) < 0 && n.EndsWith(".ttf"));
             }
         }
