@@ -6,8 +6,6 @@ namespace ixroza.RemoteAccess.ExpertI
         /// Selects which installation the settings methods refer to.
         /// </summary>
         Standalone,
-        Integrated,
-        Client,
-        User
+        Integrated
     }
 }

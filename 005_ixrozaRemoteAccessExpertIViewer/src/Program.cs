@@ -54,7 +54,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                     }
                     else if (cla[i].ToLower() == "/changedefaultport" && i < cla.Length - 1)
                     {
-                        ExpertIProxyFactory.RemoteAccessSettings.SetVncServerPort(DeploymentContext.User, Int32.Parse(cla[++i], System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture));
+                        ExpertIProxyFactory.RemoteAccessSettings.SetVncServerPort(DeploymentContext.Integrated, Int32.Parse(cla[++i], System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture));
                         return;
                     }
                     else if (cla[i].ToLower() == "/postinstall" && i < cla.Length - 1)

@@ -331,7 +331,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                     });
 
                 // setup connection info (get data from registry, apply defaults needed for standard start without parameters)
-                ConnectionInfo connInfo = new ConnectionInfo(DeploymentContext.Client) { VncQuality = 2 };
+                ConnectionInfo connInfo = new ConnectionInfo(DeploymentContext.Integrated) { VncQuality = 2 };
                 String configValue;
                 if (GetDefaultsConfigValue("DefaultContext", out configValue))
                 {

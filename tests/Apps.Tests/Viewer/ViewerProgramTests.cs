@@ -67,13 +67,25 @@ namespace Apps.Tests.Viewer
             }
         }
 
-        private static void ReadDefaultPort()
+        private string OutputWhenConnecting(Process viewer)
         {
-            AppDomain.CurrentDomain.SetData("port", ExpertIProxyFactory.RemoteAccessSettings.GetVncServerPort(DeploymentContext.User));
+            Func<string> output = () => { lock (myOutput) return myOutput.ToString(); };
+            try
+            {
+                WaitFor(() => output().Contains("StartVncViewerProcess"));
+                return output();
+            }
+            finally
+            {
+                if (!viewer.HasExited)
+                {
+                    viewer.Kill();
+                }
+            }
         }
 
         [Fact]
-        public void ChangeDefaultPort_StoresThePortThatTheSettingsReadBack()
+        public void ChangeDefaultPort_IsThePortOfTheNextConnectionStartedWithTheLibrarysCredentials()
         {
             using (var viewer = StartViewer(null, "/changedefaultport", "5905"))
             {
@@ -81,20 +93,14 @@ namespace Apps.Tests.Viewer
                 Assert.Equal(0, viewer.ExitCode);
             }
 
-            // Mono keeps registry keys per application domain and finds its machine store by
-            // MONO_REGISTRY_PATH when the domain first touches the registry: a new domain reads
-            // what the viewer stored.
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Registry);
-            var domain = AppDomain.CreateDomain("settings reader", null, AppDomain.CurrentDomain.SetupInformation);
-            try
+            // The variables the library sets when it starts the viewer with /host: no authentication dialog.
+            var environment = new Dictionary<string, string> { { "IXROZA_REMOTEACCESS_REMOTEUSER", "tester" }, { "IXROZA_REMOTEACCESS_REMOTEPWD", "AB12CD" } };
+            using (var viewer = StartViewer(environment, "/host", "ward7", "/trace=stdout"))
             {
-                domain.DoCallBack(ReadDefaultPort);
-                Assert.Equal(5905, (int)domain.GetData("port"));
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", null);
+                string output = OutputWhenConnecting(viewer);
+
+                Assert.Contains("Server='ward7' User='tester' VncQuality=2 Context=Integrated Port=5905'", output);
+                Assert.DoesNotContain("AuthenticationDialog", output);
             }
         }
 
@@ -154,23 +160,10 @@ namespace Apps.Tests.Viewer
         {
             // The password is the one the authentication dialog would return; the viewer takes it
             // from the variable App.config names and then connects without asking.
-            var environment = new Dictionary<string, string> { { "IXROZA_REMOTEVIEWER_USER", "tester" }, { "IXROZA_REMOTEVIEWER_PWD", "AB12CD#7" } };
+            var environment = new Dictionary<string, string> { { "IXROZA_REMOTEACCESS_REMOTEUSER", "tester" }, { "IXROZA_REMOTEACCESS_REMOTEPWD", "AB12CD#7" } };
             using (var viewer = StartViewer(environment, "/host", "ward7", "/trace=stdout"))
             {
-                try
-                {
-                    Func<string> output = () => { lock (myOutput) return myOutput.ToString(); };
-                    WaitFor(() => output().Contains("ConnectToServer port set from password text"));
-
-                    Assert.Contains("ConnectToServer port set from password text to 5907", output());
-                }
-                finally
-                {
-                    if (!viewer.HasExited)
-                    {
-                        viewer.Kill();
-                    }
-                }
+                Assert.Contains("ConnectToServer port set from password text to 5907", OutputWhenConnecting(viewer));
             }
         }
 
