@@ -14,10 +14,24 @@ namespace ixroza.Applications.Installer.ViewModels
 
         public bool IsPackagePermanent { get; set; }
 
+        private bool myCurrentState;
+
         /// <summary>
-        /// True when the package is installed now.
+        /// True when the package is installed now. Detection sets it; an optional package found
+        /// installed starts chosen, so the user's choice begins at what is installed.
         /// </summary>
-        public bool CurrentState { get; set; }
+        public bool CurrentState
+        {
+            get => myCurrentState;
+            set
+            {
+                myCurrentState = value;
+                if (IsOptional && value)
+                {
+                    DesiredState = true;
+                }
+            }
+        }
 
         /// <summary>
         /// True when the package is to be installed once the plan is applied.
