@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
+using System.Text;
 using siemens.zallabex.ui.fonts;
 using siemens.zallabex.ui.wpf;
 using siemens.zallabex.ui.wpf.Fonts;
@@ -37,6 +38,31 @@ namespace Apps.Tests.Wpf
             Assert.Contains(PartName(new DarkTheme().ThemeResourceUri.OriginalString), names);
             Assert.Contains("themes/generic.baml", names);
             Assert.Contains("extensions/geometries.baml", names);
+        }
+
+        [Fact]
+        public void GenericDictionaryHoldsThePartsTheControlsFindByName()
+        {
+            // The names as the controls' code looks them up (Template.FindName, GetTemplateChild);
+            // the compiled dictionary stores each x:Name as its text.
+            var parts = new Dictionary<string, string[]>
+            {
+                ["UXSearchBox"] = new[] { "ClearButton", "WatermarkLabel", "PART_ItemList", "PART_EditableTextBox", "SearchButton" },
+                ["UXSlider"] = new[] { "MainGrid", "TrackGrid", "PART_Track", "Thumb", "InfoPopup", "PopUpTextBlock", "TextBoxValue" },
+                ["UXHorizontalSlider"] = new[] { "RepeatButtonLeft", "RepeatButtonRight", "innerHorizontalSlider" },
+                ["UXProgressBar"] = new[] { "RectGeometry", "keyFrameAnimation" },
+            };
+            Assembly assembly = typeof(LightTheme).Assembly;
+            string baml;
+            using (var reader = new ResourceReader(assembly.GetManifestResourceStream(assembly.GetName().Name + ".g.resources")))
+            {
+                reader.GetResourceData("themes/generic.baml", out _, out byte[] data);
+                baml = Encoding.ASCII.GetString(data);
+            }
+
+            foreach (var control in parts)
+                foreach (string name in control.Value)
+                    Assert.True(baml.Contains(name), control.Key + ": no " + name + " in themes/generic.baml");
         }
 
         [Fact]
