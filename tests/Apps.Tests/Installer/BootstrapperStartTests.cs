@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Resources;
+using System.Text;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Xunit;
 
@@ -31,6 +33,24 @@ namespace Apps.Tests.Installer
             {
                 AppDomain.Unload(host);
             }
+        }
+
+        /// <summary>
+        /// No Application object exists in a Burn host, so the main window takes the control library's
+        /// theme itself; without it the progress page's UXProgressBar shows neither Header nor Info.
+        /// </summary>
+        [Fact]
+        public void MainWindowTakesTheControlLibrarysDarkTheme()
+        {
+            var assembly = typeof(ixroza.Applications.Installer.InstallerApplication).Assembly;
+            string baml;
+            using (var reader = new ResourceReader(assembly.GetManifestResourceStream(assembly.GetName().Name + ".g.resources")))
+            {
+                reader.GetResourceData("src/views/mainwindow.baml", out _, out byte[] data);
+                baml = Encoding.ASCII.GetString(data);
+            }
+
+            Assert.Matches("(?s)siemens\\.zallabex\\.ui\\.wpf\\.ThemeManager.{1,16}Theme.{1,8}Dark", baml);
         }
     }
 }
