@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Resources;
-using System.Text;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Xunit;
 
@@ -42,13 +40,7 @@ namespace Apps.Tests.Installer
         [Fact]
         public void MainWindowTakesTheControlLibrarysDarkTheme()
         {
-            var assembly = typeof(ixroza.Applications.Installer.InstallerApplication).Assembly;
-            string baml;
-            using (var reader = new ResourceReader(assembly.GetManifestResourceStream(assembly.GetName().Name + ".g.resources")))
-            {
-                reader.GetResourceData("src/views/mainwindow.baml", out _, out byte[] data);
-                baml = Encoding.ASCII.GetString(data);
-            }
+            string baml = Wpf.ThemeResourceTests.Baml(typeof(ixroza.Applications.Installer.InstallerApplication).Assembly, "src/views/mainwindow.baml");
 
             Assert.Matches("(?s)siemens\\.zallabex\\.ui\\.wpf\\.ThemeManager.{1,16}Theme.{1,8}Dark", baml);
         }

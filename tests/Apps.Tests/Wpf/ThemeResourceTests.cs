@@ -22,6 +22,16 @@ namespace Apps.Tests.Wpf
                 return reader.Cast<DictionaryEntry>().Select(e => (string)e.Key).ToList();
         }
 
+        // A compiled XAML part as text: the names and values it holds stand in it as plain text.
+        internal static string Baml(Assembly assembly, string part)
+        {
+            using (var reader = new ResourceReader(assembly.GetManifestResourceStream(assembly.GetName().Name + ".g.resources")))
+            {
+                reader.GetResourceData(part, out _, out byte[] data);
+                return Encoding.ASCII.GetString(data);
+            }
+        }
+
         // "/asm;component/Themes/Light.xaml" -> "themes/light.baml"
         private static string PartName(string uri)
         {
@@ -52,13 +62,7 @@ namespace Apps.Tests.Wpf
                 ["UXHorizontalSlider"] = new[] { "RepeatButtonLeft", "RepeatButtonRight", "innerHorizontalSlider" },
                 ["UXProgressBar"] = new[] { "RectGeometry", "keyFrameAnimation" },
             };
-            Assembly assembly = typeof(LightTheme).Assembly;
-            string baml;
-            using (var reader = new ResourceReader(assembly.GetManifestResourceStream(assembly.GetName().Name + ".g.resources")))
-            {
-                reader.GetResourceData("themes/generic.baml", out _, out byte[] data);
-                baml = Encoding.ASCII.GetString(data);
-            }
+            string baml = Baml(typeof(LightTheme).Assembly, "themes/generic.baml");
 
             foreach (var control in parts)
                 foreach (string name in control.Value)
