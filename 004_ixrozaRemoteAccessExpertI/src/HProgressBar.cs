@@ -74,7 +74,7 @@ namespace ixroza.RemoteAccess.ExpertI
         {
             if (IsDrawingConditionFulfilled)
             {
-                if (CurrentValue > 0)
+                if (CurrentValue > 0 && (Width * CurrentValue) / 100 > 0)
                 {
                     var dimension = (Width * CurrentValue) / 100;
                     // The gradient width is Width*100/70, wider than the panel, e.g. 200 px gives
