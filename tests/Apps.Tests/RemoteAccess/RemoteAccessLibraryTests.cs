@@ -1,8 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading.Tasks;
 using ixroza.RemoteAccess.ExpertI;
+using ixroza.RemoteAccess.ExpertI.Internal.Connect;
 using ixroza.RemoteAccess.ExpertI.Internal.Security;
 using Xunit;
 
@@ -75,6 +79,32 @@ namespace Apps.Tests.RemoteAccess
 
             File.WriteAllText(file, "lab:host-b:Low:0");
             Assert.Empty(ConnectionSetting.ReadConnectionSettings());
+        }
+
+        [Fact]
+        public void ClassicConnectionThroughASocks4Proxy_TakesTheProxysEightByteReply()
+        {
+            var proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            byte[] request = new byte[9];
+            Task answer = Task.Run(() =>
+            {
+                using (Socket client = proxy.AcceptSocket())
+                {
+                    client.Receive(request);
+                    client.Send(new byte[] { 0, 90, 0x17, 0x0d, 192, 0, 2, 1 });
+                }
+            });
+
+            var connInfo = new ConnectionInfo(DeploymentContext.Standalone) { Server = "classic://s4:[127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port + "]//192.0.2.1" };
+            using (var communication = new ClassicControlCommunication(5901))
+            {
+                communication.Connect(connInfo);
+            }
+
+            Assert.True(answer.Wait(10000));
+            proxy.Stop();
+            Assert.Equal(new byte[] { 4, 1, 0x17, 0x0d, 192, 0, 2, 1, 0 }, request);
         }
 
         [Fact]

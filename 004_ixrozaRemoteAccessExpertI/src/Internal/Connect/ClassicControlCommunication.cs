@@ -114,7 +114,7 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect {
                     tracer.Error(@"Sending socks4 init message failed");
                     throw new ExpertIException(@"Sending socks4 init message failed");
                 }
-                if (myCommuSocket.Receive(message) != message.Length) {
+                if (myCommuSocket.Receive(message) != message.Length - 1) {
                     tracer.Error(@"Reading socks4 init response failed");
                     throw new ExpertIException(@"Reading socks4 init response failed");
                 }
