@@ -95,6 +95,11 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect
             {
               trace.Info("exception during closing observer ignored, {0}", exception);
             }
+            catch (TimeoutException exception)
+            {
+              trace.Info("exception during closing observer ignored, {0}", exception);
+              myRemoteAccessObserverService.Abort();
+            }
 
 
             myRemoteAccessObserverService = null;
