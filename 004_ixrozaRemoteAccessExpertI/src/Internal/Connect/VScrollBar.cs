@@ -80,7 +80,12 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect
                 {
                     myMouseOverBrush.Dispose();
                 }
+                bool wasCurrent = myCurrentBrush == myMouseOverBrush;
                 myMouseOverBrush = new SolidBrush(value);
+                if (wasCurrent)
+                {
+                    myCurrentBrush = myMouseOverBrush;
+                }
             }
         }
 
@@ -93,7 +98,12 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect
                 {
                     myMouseClickedBrush.Dispose();
                 }
+                bool wasCurrent = myCurrentBrush == myMouseClickedBrush;
                 myMouseClickedBrush = new SolidBrush(value);
+                if (wasCurrent)
+                {
+                    myCurrentBrush = myMouseClickedBrush;
+                }
             }
         }
 
@@ -209,11 +219,18 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect
                                                 Width - 2*SmallIncrement,
                                                 mySliderHeight)
                                 : new Rectangle(SmallIncrement,
-                                                e.ClipRectangle.Top + TriangleHeightWithTopBorder +
+                                                TriangleHeightWithTopBorder +
                                                 TriangleSliderBorder + (mySliderPos*mySliderIncrement),
                                                 Width - 2*SmallIncrement,
                                                 mySliderHeight);
             e.Graphics.FillRectangle(myCurrentBrush, sliderBox);
+        }
+
+        private int SliderTop()
+        {
+            return mySliderPos == myMaxSliderPos
+                       ? Height - TriangleHeightWithBottomBorder - TriangleSliderBorder - mySliderHeight
+                       : TriangleHeightWithTopBorder + TriangleSliderBorder + (mySliderPos*mySliderIncrement);
         }
 
         /// <summary>
@@ -238,7 +255,7 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect
                 Value -= SmallIncrement;
             }
             else if (e.Location.Y <
-                     (TriangleHeightWithTopBorder + TriangleSliderBorder + (mySliderPos*mySliderIncrement)))
+                     SliderTop())
             {
                 // clicked upon upper part of slider
                 Value -= BigIncrement;
@@ -249,7 +266,7 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect
                 Value += SmallIncrement;
             }
             else if (e.Location.Y >
-                     (TriangleHeightWithTopBorder + TriangleSliderBorder + (mySliderPos*mySliderIncrement) +
+                     (SliderTop() +
                       mySliderHeight))
             {
                 // clicked upon lower part of slider
