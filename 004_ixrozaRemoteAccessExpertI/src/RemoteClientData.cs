@@ -51,8 +51,8 @@ namespace ixroza.RemoteAccess.ExpertI
       }
       public override string ToString()
       {
-         // Throws if ClientUID is null, because Uid is read without a null check.
-         return String.Format(CultureInfo.InvariantCulture, "{0}/{1}/{2}/{3}/{4}", ClientUserName ?? "(null)", ClientHost ?? "(null)", AccessMode, ClientUID.Uid ?? "(null)", ConnectionState);
+         // Prints "(null)" when ClientUID or its Uid is null.
+         return String.Format(CultureInfo.InvariantCulture, "{0}/{1}/{2}/{3}/{4}", ClientUserName ?? "(null)", ClientHost ?? "(null)", AccessMode, (ClientUID != null ? ClientUID.Uid : null) ?? "(null)", ConnectionState);
       }
    }
 }
