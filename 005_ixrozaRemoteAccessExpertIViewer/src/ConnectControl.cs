@@ -490,6 +490,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                                 // afterwards and every tool that needs a selection is disabled.
                                 btnConnect.Enabled = btnRemove.Enabled = btnEdit.Enabled = btnMoveUp.Enabled = btnMoveDown.Enabled = false;
                                 SetupScrollbar();
+                                MarkAllVisibleItemsAsVisible();
                                 SaveState();
                                 RefreshItemNames();
                             }
