@@ -152,15 +152,15 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
 
         /// <summary>
         /// Moves the highlight by indexOffset and wraps at either end. With no current highlight,
-        /// the first list entry is chosen. The new index is computed from MonitorIndex but used as
-        /// a list position. Throws if the list is empty.
+        /// the first list entry is chosen. The new index is computed from the list position of the
+        /// current highlight. Throws if the list is empty.
         /// </summary>
         internal void ShowMonitorAsSelected(int indexOffset)
         {
             int idx = 0;
             if (this.mySelectedMonitor != null)
             {
-                idx = this.mySelectedMonitor.MonitorIndex + indexOffset;
+                idx = this.myMonitorList.IndexOf(this.mySelectedMonitor) + indexOffset;
                 if (idx >= this.myMonitorList.Count)
                     idx = 0;
                 if (idx < 0)
@@ -216,7 +216,12 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
             {
                 for (int i = 0; i < this.myMonitorList.Count; i++)
                 {
+                    Image oldImage = this.myMonitorList[i].Snapshot.Image;
                     this.myMonitorList[i].Snapshot.Image = bitmap.Clone(this.myMonitorList[i].Rect, bitmap.PixelFormat);
+                    if (oldImage != null && oldImage != Resources.Monitor_Setup)
+                    {
+                        oldImage.Dispose();
+                    }
                 }
             }
         }
