@@ -364,16 +364,26 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 this.MonitorSelectionScaleFactor = DEFAULT_MONITORSELECTION_SCALEFACTOR;
                 if (!string.IsNullOrWhiteSpace(config))
                 {
-                    // now take the scale factor of first configuration that is smaller than the current screen resolution
-                    foreach (string maxResWithScale in config.Split(';'))
+                    try
                     {
-                        // split tripple: resolution pair and scale factor
-                        string[] maxResWithScaleArray = maxResWithScale.Trim().Split("x:".ToArray());
-                        if (this.DesktopDimension.Width >= Int32.Parse(maxResWithScaleArray[0], NumberStyles.None, CultureInfo.InvariantCulture))
-                            break;
-                        if (this.DesktopDimension.Height >= Int32.Parse(maxResWithScaleArray[1], NumberStyles.None, CultureInfo.InvariantCulture))
-                            break;
-                        this.MonitorSelectionScaleFactor = Int32.Parse(maxResWithScaleArray[2], NumberStyles.None, CultureInfo.InvariantCulture);
+                        // now take the scale factor of first configuration that is smaller than the current screen resolution
+                        foreach (string maxResWithScale in config.Split(';'))
+                        {
+                            // split tripple: resolution pair and scale factor
+                            string[] maxResWithScaleArray = maxResWithScale.Trim().Split("x:".ToArray());
+                            if (this.DesktopDimension.Width >= Int32.Parse(maxResWithScaleArray[0], NumberStyles.None, CultureInfo.InvariantCulture))
+                                break;
+                            if (this.DesktopDimension.Height >= Int32.Parse(maxResWithScaleArray[1], NumberStyles.None, CultureInfo.InvariantCulture))
+                                break;
+                            this.MonitorSelectionScaleFactor = Int32.Parse(maxResWithScaleArray[2], NumberStyles.None, CultureInfo.InvariantCulture);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        if (!(ex is FormatException || ex is OverflowException || ex is IndexOutOfRangeException))
+                            throw;
+                        traceScope.Info("scale factor configuration not usable {0}", config);
+                        this.MonitorSelectionScaleFactor = DEFAULT_MONITORSELECTION_SCALEFACTOR;
                     }
                 }
             }
