@@ -89,7 +89,8 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 traceScope.Info("waiting for event '{0}'...", RVTrace.SafeRef(this.myEventName));
 
                 // the thread may wait 2-3 days or even end without that an event has been signalled
-                while (this.myEvent.WaitOne())
+                var waitEvent = this.myEvent;
+                while (this.WaitSignaled(waitEvent))
                 {
                     // some additional precaution: check for disposed object; this way the (temp file) foreground activation event (with empty filename) will be ignored
                     if (this.myIsDisposed)
@@ -121,6 +122,23 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
 
                 // After Dispose, myEventName is still set, but myEvent is null.
                 traceScope.Info("waiting for event '{0}' finished", this.myEventName);
+            }
+        }
+
+        private bool WaitSignaled(EventWaitHandle waitEvent)
+        {
+            if (waitEvent == null || this.myIsDisposed)
+            {
+                return false;
+            }
+
+            try
+            {
+                return waitEvent.WaitOne();
+            }
+            catch (ObjectDisposedException)
+            {
+                return false;
             }
         }
 
@@ -191,8 +209,8 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                         // stop waiting for event loop
                         this.myEvent.Set();
                     }
-                    // The handle is closed right after Set, so a waiter may call WaitOne on a
-                    // disposed handle and throw instead of seeing the flag.
+                    // The handle is closed right after Set; a waiter that then waits on the
+                    // disposed handle stops waiting.
                     this.myEvent.Dispose();
                     this.myEvent = null;
                 }
