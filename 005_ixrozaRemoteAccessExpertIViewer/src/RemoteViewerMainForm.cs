@@ -2281,9 +2281,15 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 myViewerStartRetryTask = Task.Factory.StartNew(() =>
                 {
                     myViewerStartRetryWaitEvent.WaitOne((Int32)GetAppConfigValue<Int32>("ClassicIxrozaVncViewerStartRetryWaitTimeMs"));
-                    if (!myClosingInProgress)
+                    if (!myClosingInProgress && !IsDisposed)
                     {
-                        StartVncViewerProcess(connInfo);
+                        BeginInvoke((EventHandler)((sender, ev) =>
+                            {
+                                if (!myClosingInProgress)
+                                {
+                                    StartVncViewerProcess(connInfo);
+                                }
+                            }));
                     }
                 });
 
