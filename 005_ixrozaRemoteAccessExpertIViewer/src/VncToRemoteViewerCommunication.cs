@@ -27,14 +27,10 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
           {
             myVncPipe.Disconnect();
           }
-          // After Disconnect this is normally false, so the stream is only closed if disconnecting
-          // did not take.
-          if (myVncPipe.IsConnected)
-          {
-            myVncPipe.Close();
-            myVncPipe.Dispose();
-            myVncPipe = null;
-          }
+          // The stream is always closed, whether or not a client was connected.
+          myVncPipe.Close();
+          myVncPipe.Dispose();
+          myVncPipe = null;
         }
       }
     }
@@ -89,9 +85,16 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
     {
       using (RVTrace trace = new RVTrace(myTraceDomain, "OnVncConnectedToNamedPipe"))
       {
-        // Runs on a thread-pool thread; exceptions here, e.g. after the pipe is closed, are not
-        // caught.
-        this.myVncPipe.EndWaitForConnection(ar);
+        // Runs on a thread-pool thread; a wait ended by closing the pipe returns quietly.
+        System.IO.Pipes.NamedPipeServerStream pipe = (System.IO.Pipes.NamedPipeServerStream)ar.AsyncState;
+        try
+        {
+          pipe.EndWaitForConnection(ar);
+        }
+        catch (System.ObjectDisposedException)
+        {
+          return;
+        }
 
         trace.Info("VNC has connected, begin reading CopyData header ({0} bytes)...", this.myVncMsgHeader.Length);
         this.myVncPipe.BeginRead(
@@ -186,9 +189,18 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
 
         byte[] imageData = new byte[message.imageLength];
 
-        // A single synchronous Read may return fewer bytes than asked, which is treated as an
+        // Reads repeat until all bytes arrived; end of stream before that is treated as an
         // error.
-        readCount = this.myVncPipe.Read(imageData, 0, message.imageLength);
+        readCount = 0;
+        while (readCount < message.imageLength)
+        {
+          int chunk = this.myVncPipe.Read(imageData, readCount, message.imageLength - readCount);
+          if (chunk <= 0)
+          {
+            break;
+          }
+          readCount += chunk;
+        }
         if (readCount != message.imageLength)
         {
           trace.Error("Illegal desktop capture pixel data read, ({0} != {1})", readCount, message.imageLength);
