@@ -197,7 +197,7 @@ namespace siemens.zallabex.ui.wpf
 
         /// <summary>
         /// Runs each time a sub-row's cells presenter loads; re-templating or virtualization can
-        /// raise Loaded again and attach the handlers more than once.
+        /// raise Loaded again, so handlers are removed before they are attached.
         /// </summary>
         [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage] private static void SubRowLoaded_Executed(object sender, RoutedEventArgs e)
         {
@@ -207,7 +207,9 @@ namespace siemens.zallabex.ui.wpf
                 var row = (DataGridRow)((DataGridCellsPresenter)sender).TemplatedParent;
                 if (row != null) {
                     // Hover colouring is done in code per row instead of through style triggers.
+                    row.MouseEnter -= Row_MouseEnter;
                     row.MouseEnter += Row_MouseEnter;
+                    row.MouseLeave -= Row_MouseLeave;
                     row.MouseLeave += Row_MouseLeave;
 
                     // GetIndex gives the row's position in its own grid's Items; it is compared
@@ -227,6 +229,7 @@ namespace siemens.zallabex.ui.wpf
 
                     // Preview tunnelling runs before child controls can handle the mouse down, so
                     // clicking anywhere in the row still moves focus.
+                    row.PreviewMouseLeftButtonDown -= SelectRowDetails_Executed;
                     row.PreviewMouseLeftButtonDown += SelectRowDetails_Executed;
                 }
             }
