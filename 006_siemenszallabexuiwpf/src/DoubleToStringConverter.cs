@@ -17,7 +17,7 @@ namespace siemens.zallabex.ui.wpf
             if (IsDecimal)
             {
                 IsDecimal = false;
-                // For example, ConvertBack("12") sets the flag, then Convert(12) returns "12.".
+                // For example, ConvertBack("12.") sets the flag, then Convert(12) returns "12.".
                 return value?.ToString() + ".";
             }
             return value;
@@ -25,7 +25,7 @@ namespace siemens.zallabex.ui.wpf
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (IsInputDecimal(value.ToString()))
+            if (IsInputDecimal(value.ToString()) && value.ToString().EndsWith("."))
             {
                 IsDecimal = true;
             }
