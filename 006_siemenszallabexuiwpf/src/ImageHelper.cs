@@ -78,7 +78,22 @@ namespace siemens.zallabex.ui.wpf
         /// objects with only pressed, disabled or mouse-over variants are never updated on a theme
         /// change.
         /// </summary>
-        private static List<DependencyObject> depObjs = new List<DependencyObject>();
+        private static List<WeakReference<DependencyObject>> depObjs = new List<WeakReference<DependencyObject>>();
+
+        private static void AddDepObj(DependencyObject obj)
+        {
+            bool found = false;
+            for (int i = depObjs.Count - 1; i >= 0; i--)
+            {
+                DependencyObject target;
+                if (!depObjs[i].TryGetTarget(out target))
+                    depObjs.RemoveAt(i);
+                else if (ReferenceEquals(target, obj))
+                    found = true;
+            }
+            if (!found)
+                depObjs.Add(new WeakReference<DependencyObject>(obj));
+        }
         /// <summary>
         /// Read once when the type initialises, then refreshed on each theme change.
         /// </summary>
@@ -94,10 +109,9 @@ namespace siemens.zallabex.ui.wpf
             // This only stores the dark image. The plain images stay as they are until the next
             // ThemeChanged event.
             obj.SetValue(DarkThemeEnabledImageSourceProperty, value);
-            // The Contains check keeps one entry per object, so each object is updated once per
+            // The check keeps one entry per object, so each object is updated once per
             // theme change.
-            if (!depObjs.Contains(obj))
-                depObjs.Add(obj);
+            AddDepObj(obj);
         }
 
         public static readonly DependencyProperty LightThemeEnabledImageSourceProperty =
@@ -115,8 +129,7 @@ namespace siemens.zallabex.ui.wpf
             ThemeManager.ThemeChanged -= ThemeManager_ThemeChanged;
             ThemeManager.ThemeChanged += ThemeManager_ThemeChanged;
             obj.SetValue(LightThemeEnabledImageSourceProperty, value);
-            if (!depObjs.Contains(obj))
-                depObjs.Add(obj);
+            AddDepObj(obj);
         }
 
         public static readonly DependencyProperty DarkThemePressedImageSourceProperty =
@@ -203,8 +216,12 @@ namespace siemens.zallabex.ui.wpf
         private static void ThemeManager_ThemeChanged(object sender, EventArgs e)
         {
             theme = ThemeManager.CurrentTheme;
-            foreach (var depObj in depObjs)
+            depObjs.RemoveAll(r => { DependencyObject t; return !r.TryGetTarget(out t); });
+            foreach (var depObjRef in depObjs)
             {
+                DependencyObject depObj;
+                if (!depObjRef.TryGetTarget(out depObj))
+                    continue;
                 // Case-sensitive match on the literal "Dark". Any other value, including null,
                 // applies the light images.
                 if (theme == "Dark")
