@@ -24,6 +24,22 @@ namespace siemens.zallabex.ui.wpf
         [ExcludeFromCodeCoverage]
         public static async Task Show(object content, string area, TimeSpan? expirationTime, OnCloseEvent onClose, OnCloseEventWithSenderEvent onCloseEventWithSender, bool isReturnOnCloseSender)
         {
+            // Falls back to the current thread's dispatcher when no Application exists.
+            var _dispatcher = Application.Current?.Dispatcher ?? Dispatcher.CurrentDispatcher;
+            if (!_dispatcher.CheckAccess())
+            {
+                await _dispatcher.BeginInvoke(new Action(async () =>
+                {
+                    // Only the callback matching isReturnOnCloseSender is forwarded; the other is
+                    // passed as null.
+                    if (isReturnOnCloseSender)
+                        await Show(content, area, expirationTime, null, onCloseEventWithSender, true);
+                    else
+                        await Show(content, area, expirationTime, onClose, null, false);
+                }));
+                return;
+            }
+
             NotificationContent notification;
             // A new instance is built, so only the listed properties carry over from the caller's
             // control. When IconResourceName is set it replaces Icon; FindResource throws on an
@@ -53,22 +69,6 @@ namespace siemens.zallabex.ui.wpf
             }
             else
                 return;
-
-            // Falls back to the current thread's dispatcher when no Application exists.
-            var _dispatcher = Application.Current?.Dispatcher ?? Dispatcher.CurrentDispatcher;
-            if (!_dispatcher.CheckAccess())
-            {
-                await _dispatcher.BeginInvoke(new Action(async () =>
-                {
-                    // Only the callback matching isReturnOnCloseSender is forwarded; the other is
-                    // passed as null.
-                    if (isReturnOnCloseSender)
-                        await Show(notification, area, expirationTime, null, onCloseEventWithSender, true);
-                    else
-                        await Show(notification, area, expirationTime, onClose, null, false);
-                }));
-                return;
-            } 
 
             // Only a null argument gets the 5-second default. The other overloads pass -1 ms
             // rather than null.
