@@ -169,7 +169,9 @@ namespace siemens.zallabex.ui.wpf
             }
             else
             {
-                UpdateMonthMode();
+                // Without an owner no day cells are built and _calendar is not set, so only the
+                // month header is shown.
+                SetMonthModeHeaderButton();
             }
         }
 
