@@ -45,7 +45,7 @@ namespace siemens.zallabex.ui.wpf
         /// SelectedList
         /// </summary>
         public static readonly DependencyProperty SelectedListProperty =
-            DependencyProperty.Register("SelectedList", typeof(ObservableCollection<string>), typeof(UXComboBox), new UIPropertyMetadata(new ObservableCollection<string>(), SelectedListPropertyChanged));
+            DependencyProperty.Register("SelectedList", typeof(ObservableCollection<string>), typeof(UXComboBox), new UIPropertyMetadata(null, SelectedListPropertyChanged));
 
         public ObservableCollection<string> SelectedList
         {
@@ -77,7 +77,7 @@ namespace siemens.zallabex.ui.wpf
 
         /// <summary>
         /// Moves the change handler from the old collection to the new one and marks the list as
-        /// bound. The new entries are appended to the cache, which is not cleared first.
+        /// bound. The cache is cleared and refilled from the new entries.
         /// </summary>
         private static void SelectedListPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
@@ -97,6 +97,7 @@ namespace siemens.zallabex.ui.wpf
             // Once this flag is set, later selection changes write back into SelectedList as well
             // as the private cache.
             ctrl._isSelectedListBound = true;
+            ctrl._selectedList.Clear();
             ctrl._selectedList.AddRange(ctrl.SelectedList);
         }
         private bool _isSelectedListBound = false;
@@ -110,8 +111,11 @@ namespace siemens.zallabex.ui.wpf
         {
             ObservableCollection<string> collection = sender as ObservableCollection<string>;
             // The list box selection is set to match the bound collection before the cache and
-            // text are rebuilt.
+            // text are rebuilt. Meanwhile the selection handler leaves the collection alone, as it
+            // is raising this event.
+            _isSelectedListBound = false;
             SetSelectedItems(collection);
+            _isSelectedListBound = true;
             _selectedList.Clear();
             _selectedList.AddRange(collection);
             SelectedData = String.Join(",", _selectedList);
@@ -119,12 +123,6 @@ namespace siemens.zallabex.ui.wpf
             {
                 PART_Content.Text = SelectedData;
             }
-            ((INotifyCollectionChanged)collection).CollectionChanged -= SelectionListChanged; //to avoid triggering next selction change event
-            // SelectedList is the collection held by the property, the same one that raised the
-            // event, so it is rebuilt from the cached copy.
-            SelectedList.Clear();
-            AddCollection(SelectedList, _selectedList);
-            ((INotifyCollectionChanged)collection).CollectionChanged += SelectionListChanged;
         }
 
         /// <summary>
@@ -623,6 +621,16 @@ namespace siemens.zallabex.ui.wpf
             EventManager.RegisterClassHandler(typeof(UXComboBox), Mouse.MouseWheelEvent, new MouseWheelEventHandler(OnMouseWheel), true);
         }
 
+        /// <summary>
+        /// Gives each instance its own SelectedList collection, which is not treated as bound.
+        /// </summary>
+        public UXComboBox()
+        {
+            SetCurrentValue(SelectedListProperty, new ObservableCollection<string>());
+            _isSelectedListBound = false;
+            SelectedList.CollectionChanged -= SelectionListChanged;
+        }
+
         [ExcludeFromCodeCoverage]
         public override void OnApplyTemplate()
         {
@@ -710,32 +718,31 @@ namespace siemens.zallabex.ui.wpf
                 // when nothing was added. A change with neither added nor removed items would fail
                 // at the index.
                 object CurrentSelectedItem = (_addedItems.Count == 0) ? _removedItems[0] : _addedItems[0];
-                // More selected items than cached strings means something was added; otherwise the
-                // change is treated as a removal.
-                if (SelectedItems.Count > combobox._selectedList.Count)
+                // Removed items leave the cache first, then every added item joins it.
+                foreach (object removedItem in _removedItems)
+                {
+                    if (combobox._selectedList.Where(x => x.Equals(removedItem.ToString())).ToList().Count > 0)
+                    {
+                        // Only the first matching entry is removed, compared by the item's
+                        // ToString text.
+                        combobox._selectedList.Remove(combobox._selectedList.Where(x => x.Equals(removedItem.ToString())).FirstOrDefault());
+                        if (_isSelectedListBound)
+                        {
+                            combobox.SelectedList.Remove(combobox.SelectedList.Where(x => x.Equals(removedItem.ToString())).FirstOrDefault());
+                        }
+                    }
+                }
+                foreach (object addedItem in _addedItems)
                 {
                     // Duplicate text is never cached: an item whose ToString matches an existing
                     // entry is not added again.
-                    if (_addedItems.Count > 0 && combobox._selectedList.Where(x => x.Equals(CurrentSelectedItem.ToString())).ToList().Count == 0)
+                    if (combobox._selectedList.Where(x => x.Equals(addedItem.ToString())).ToList().Count == 0)
                     {
-                        var newEntry = CurrentSelectedItem.ToString();
+                        var newEntry = addedItem.ToString();
                         combobox._selectedList.Add(newEntry);
                         if (_isSelectedListBound)
                         {
                             combobox.SelectedList.Add(newEntry);
-                        }
-                    }
-                }
-                else
-                {
-                    if (_removedItems.Count > 0 && combobox._selectedList.Where(x => x.Equals(CurrentSelectedItem.ToString())).ToList().Count > 0)
-                    {
-                        // Only the first matching entry is removed, compared by the item's
-                        // ToString text.
-                        combobox._selectedList.Remove(combobox._selectedList.Where(x => x.Equals(CurrentSelectedItem.ToString())).FirstOrDefault());
-                        if (_isSelectedListBound)
-                        {
-                            combobox.SelectedList.Remove(combobox.SelectedList.Where(x => x.Equals(CurrentSelectedItem.ToString())).FirstOrDefault());
                         }
                     }
                 }
@@ -762,13 +769,18 @@ namespace siemens.zallabex.ui.wpf
         /// <param name="selectedItems">List of selected Items</param>
         public void SetSelectedItems(List<string> selectedItems)
         {
-            // Replaces the list box selection and the bound list. The template must already be
-            // applied, because the display text block is used directly.
+            // Replaces the list box selection and the bound list. The display text is updated
+            // once the template has been applied.
             base.SetSelectedItems(selectedItems);
+            _selectedList.Clear();
+            _selectedList.AddRange(selectedItems);
             SelectedList.Clear();
             AddCollection(SelectedList, selectedItems);
             SelectedData = string.Join(",", SelectedList);
-            PART_Content.Text = SelectedData;
+            if (PART_Content != null)
+            {
+                PART_Content.Text = SelectedData;
+            }
 
         }
 
@@ -787,7 +799,10 @@ namespace siemens.zallabex.ui.wpf
                     comboBox._selectedList.Clear();
                     comboBox._selectedList.AddRange(selectedItems);
                     SelectedData = string.Join(",", comboBox._selectedList);
-                    PART_Content.Text = SelectedData;
+                    if (PART_Content != null)
+                    {
+                        PART_Content.Text = SelectedData;
+                    }
                     if (_isSelectedListBound)
                     {
                         comboBox.SelectedList.Clear();
