@@ -63,7 +63,7 @@ namespace siemens.zallabex.ui.wpf
                     Innerslider.TickFrequency = SliderStep;
                     // The initial value is rounded to the number of decimals in SliderStep, for
                     // example 3.14159 with a step of 0.1 becomes 3.1.
-                    Innerslider.Value = CalculateSliderValue();
+                    Innerslider.Value = CalculateSliderValue(Value);
                     Innerslider.ValueChanged += Slider_ValueChanged;
                 }
 
@@ -153,15 +153,14 @@ namespace siemens.zallabex.ui.wpf
             TextBlock textBlock = (sender as UXSlider).Template.FindName("PopUpTextBlock", (sender as UXSlider)) as TextBlock;
             if (textBlock != null)
             {
-                double newValue = CalculateSliderValue();
-                // The popup text is taken from this control's Value, rounded, rather than from the
-                // inner slider's new value in e.NewValue.
+                double newValue = CalculateSliderValue(e.NewValue);
+                // The popup text is taken from the inner slider's new value in e.NewValue, rounded.
                 textBlock.Text = newValue.ToString();
             }
         }
 
         [ExcludeFromCodeCoverage]
-        private double CalculateSliderValue()
+        private double CalculateSliderValue(double value)
         {
             int counter = 0;
 
@@ -173,13 +172,13 @@ namespace siemens.zallabex.ui.wpf
             }
 
             // If no match is found within 15 decimals, as with a step that has no exact short
-            // binary form, Value is returned unrounded.
+            // binary form, the value is returned unrounded.
             if (counter >= 15)
             {
-                return Value;
+                return value;
             }
 
-            return Math.Round(Value, counter);
+            return Math.Round(value, counter);
         }
 
         [ExcludeFromCodeCoverage]
