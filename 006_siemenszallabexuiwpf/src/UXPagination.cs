@@ -106,7 +106,9 @@ namespace siemens.zallabex.ui.wpf
             UXPaginationItem xPageItem = SelectedItem as UXPaginationItem;
             // Setting CurrentPage rebuilds Items around the new page and reselects it through
             // OnCurrentPageChanged.
-            this.CurrentPage = Convert.ToInt32(xPageItem.Content);
+            // Ellipsis items carry no page number and leave CurrentPage as it was.
+            if (!int.TryParse(xPageItem.Content.ToString(), out int selectedPage)) return;
+            this.CurrentPage = selectedPage;
             // Next and Prev availability depends on SelectedIndex, so WPF is asked to re-query
             // CanExecute.
             CommandManager.InvalidateRequerySuggested();
@@ -204,6 +206,14 @@ namespace siemens.zallabex.ui.wpf
             {
                 case "Pages":
                     LoadPageItems(this.Pages);
+                    foreach (var item in Items)
+                    {
+                        UXPaginationItem xPageItem = item as UXPaginationItem;
+                        if (int.TryParse(xPageItem.Content.ToString(), out int pageNumber) && pageNumber == this.CurrentPage)
+                        {
+                            xPageItem.IsSelected = true;
+                        }
+                    }
                     break;
                 case "CurrentPage":
                     OnCurrentPageChanged(e);
