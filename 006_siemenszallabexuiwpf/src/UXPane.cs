@@ -193,6 +193,8 @@ namespace siemens.zallabex.ui.wpf
                 ArrayList list = new ArrayList();
                 if (this.Footer != null) list.Add(this.Footer);
                 if (list.Count == 0) return base.LogicalChildren;
+                IEnumerator baseChildren = base.LogicalChildren;
+                if (baseChildren != null) while (baseChildren.MoveNext()) list.Add(baseChildren.Current);
                 return list.GetEnumerator();
             }
         }
