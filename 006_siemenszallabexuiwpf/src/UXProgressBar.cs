@@ -307,8 +307,8 @@ namespace siemens.zallabex.ui.wpf
                 var s = rg.Rect;
                 // Rect is a value type, so it is copied, changed and assigned back. Setting
                 // rg.Rect.Width in place would not compile. An ActualWidth below 2 gives a
-                // negative width, which Rect rejects with an ArgumentException.
-                s.Width = ActualWidth - 2;
+                // width of 0, since Rect rejects a negative width.
+                s.Width = Math.Max(0, ActualWidth - 2);
                 rg.Rect = s;
             }
         }
