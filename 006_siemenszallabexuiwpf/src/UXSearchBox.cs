@@ -206,6 +206,7 @@ namespace siemens.zallabex.ui.wpf
             var sTextBox = sender as TextBox;
             // TextChanged is attached only once the text box has loaded, so text set before then
             // triggers no suggestion pass.
+            sTextBox.TextChanged -= SearchTextBox_TextChanged;
             sTextBox.TextChanged += SearchTextBox_TextChanged;
             if (comboBox != null)
             {
