@@ -357,9 +357,9 @@ namespace siemens.zallabex.ui.wpf
                 while (true)
                 {
                     var nextStart = currPos;
-                    // Case-insensitive under invariant culture rules, starting where the previous
-                    // run ended.
-                    currPos = mainText.IndexOf(this.SearchText, currPos, StringComparison.InvariantCultureIgnoreCase);
+                    // Case-insensitive ordinal comparison, so a match is always exactly as long as
+                    // the search term, starting where the previous run ended.
+                    currPos = mainText.IndexOf(this.SearchText, currPos, StringComparison.OrdinalIgnoreCase);
                     if (-1 == currPos)
                     {
                         // If nextStart is 0, no run has been added yet, so the whole text becomes
