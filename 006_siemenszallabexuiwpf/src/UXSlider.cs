@@ -536,9 +536,15 @@ namespace siemens.zallabex.ui.wpf
             // Typed values below Minimum or above Maximum are clamped, and the box is rewritten to
             // show the bound. Values in range are kept as typed until OnValueChanged rewrites the
             // text with the rounded value.
-            if (Double.TryParse( this.textBox?.Text, out num))
+            var text = this.textBox?.Text;
+            // Vertical sliders show "value/Maximum", so only the part before the slash is read.
+            if (this.Orientation == Orientation.Vertical && text != null && text.IndexOf('/') > -1)
             {
-                double val = Convert.ToDouble(this.textBox.Text);
+                text = text.Substring(0, text.IndexOf('/'));
+            }
+            if (Double.TryParse( text, out num))
+            {
+                double val = num;
                 if (val < this.Minimum)
                 {
                     this.Value = this.Minimum;
