@@ -192,8 +192,8 @@ namespace siemens.zallabex.ui.wpf
 					(uXStepper.Items[i] as UXStepperItem).IsComplete = true;
 				}
 				// Items[stepNumber] is set active only when stepNumber is between 0 and
-				// Items.Count. With stepNumber -1 (ActiveStep 0) no step is marked active.
-				if (!(stepNumber < 0 || stepNumber > uXStepper.Items.Count))
+				// Items.Count - 1. With stepNumber -1 (ActiveStep 0) no step is marked active.
+				if (!(stepNumber < 0 || stepNumber >= uXStepper.Items.Count))
 				{
 					(uXStepper.Items[stepNumber] as UXStepperItem).IsActive = true;
 				}
