@@ -668,10 +668,10 @@ namespace siemens.zallabex.ui.wpf
             Time selectedTime = e.NewValue as Time;
             if (selectedTime != null)
             {
+                SelectedTimeFormat = selectedTime.Meridian.ToString();
                 Hour = selectedTime.Hour.ToString("D2");
                 Minute = selectedTime.Minutes.ToString("D2");
                 Second = selectedTime.Seconds.ToString("D2");
-                SelectedTimeFormat = selectedTime.Meridian.ToString();
             }
         }
         #endregion
@@ -682,12 +682,12 @@ namespace siemens.zallabex.ui.wpf
             // If SelectedTimeFormat is empty or unparsable, the meridian passed on is
             // default(AMPM).
             Enum.TryParse(SelectedTimeFormat, out amPMTimeFormat);
-            // SelectedTime is rebuilt only when all three numeric fields are set. Clearing a field
-            // leaves the previous SelectedTime in place. The fields must hold digits here, because
-            // Convert.ToInt32 throws FormatException otherwise.
-            if (!string.IsNullOrEmpty(Hour) && !string.IsNullOrEmpty(Minute) && !string.IsNullOrEmpty(Second))
+            // SelectedTime is rebuilt only when all three numeric fields hold numbers. Clearing a
+            // field leaves the previous SelectedTime in place.
+            int hour, minute, second;
+            if (int.TryParse(Hour, out hour) && int.TryParse(Minute, out minute) && int.TryParse(Second, out second))
             {
-                SelectedTime = new Time(Convert.ToInt32(Hour), Convert.ToInt32(Minute), Convert.ToInt32(Second), amPMTimeFormat);
+                SelectedTime = new Time(hour, minute, second, amPMTimeFormat);
             }
         }
 
@@ -767,6 +767,7 @@ namespace siemens.zallabex.ui.wpf
                     // The flip reads the displayed text: "AM" becomes PM, and any other text
                     // becomes AM. The hour text is not changed.
                     SelectedTimeFormat = PART_Meridian.Text.Equals("AM") ? AMPM.PM.ToString() : AMPM.AM.ToString();
+                    UpdateSelectedTime();
                 }
             }
         }
