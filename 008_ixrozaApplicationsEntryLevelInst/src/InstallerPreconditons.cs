@@ -1,7 +1,6 @@
 namespace ixroza.Applications.EntryLevel.Installer.Preconditions
 {
     using System;
-    using System.Threading.Tasks;
     using System.Windows.Threading;
     using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
     using ixroza.Applications.EntryLevel.Installer.Preconditions.Helper;
@@ -342,8 +341,8 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
                     return PreConditionBasedInstallationFlag.CANCEL;
                 }
 
-                // CloseRunningProcess is async void, so this returns before the processes have
-                // ended and the installation may continue while they are still shutting down.
+                // CloseRunningProcess returns only after the kill loop has run, so the installation
+                // does not go on before the processes were asked to end.
                 this.CloseRunningProcess();
             }
 
@@ -422,11 +421,11 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
         /// <summary>
         /// Closes all the running ixroza processes
         /// </summary>
-        private async void CloseRunningProcess()
+        private void CloseRunningProcess()
         {
-            // The kill loop runs on a thread-pool thread, and any exception it throws is raised on
-            // the captured context rather than returned to the caller.
-            await Task.Run(() => this.IxrozaProductInformation.CloseRunningIxrozaProcesses());
+            // The kill loop runs on the calling thread, and any exception it throws is raised to
+            // the caller.
+            this.IxrozaProductInformation.CloseRunningIxrozaProcesses();
         }
 
         /// <summary>

@@ -59,6 +59,14 @@ namespace Apps.Tests.Preconditions
             public SerializationResult StoreDataToBinaryFile(LocalCacheInfo info) { Stored = info; return new SerializationResult { ExitCode = ExitMessage.SUCCESS }; }
         }
 
+        private sealed class RunningProducts : IIxrozaProductInformation
+        {
+            internal volatile bool Closed;
+            public bool IsIxrozaViaClientInstalled() => false;
+            public bool AreIxrozaProcessesRunning() => true;
+            public void CloseRunningIxrozaProcesses() { System.Threading.Thread.Sleep(200); Closed = true; }
+        }
+
         private readonly User user = new User();
         private readonly IPreconditionService service = PreconditionServiceFactory.GetPreconditionServiceInstance();
         private readonly InstallerPreconditons plugin;
@@ -80,6 +88,17 @@ namespace Apps.Tests.Preconditions
             // This machine is not 64-bit Windows 11 or later.
             Assert.Equal(PreConditionBasedInstallationFlag.ABORT, service.ExecutePreConditionDelegate(ExecutablePreconditions.WELCOMEPRECONDITION));
             Assert.Equal(new[] { "Installation Aborted" }, user.Titles);
+        }
+
+        [Fact]
+        public void ModifyGoesOnOnlyAfterTheRunningProcessesWereClosed()
+        {
+            var products = new RunningProducts();
+            plugin.IxrozaProductInformation = products;
+            user.Answers.Enqueue(true);
+
+            Assert.Equal(PreConditionBasedInstallationFlag.CONTINUE, service.ExecutePreConditionDelegate(ExecutablePreconditions.MODIFYPRECONDITION));
+            Assert.True(products.Closed);
         }
 
         [Fact]
