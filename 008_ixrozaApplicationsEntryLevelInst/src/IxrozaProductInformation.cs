@@ -157,15 +157,15 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
         /// <returns>indication whether the application is installed or not</returns>
         public bool IsIxrozaViaClientInstalled()
         {
-            // The DisplayName value is read directly under the Uninstall key, in the 64-bit view
+            // The DisplayName value is read under each product subkey of the Uninstall key, in the 64-bit view
             // and then the 32-bit view; a non-string or missing value counts as not installed.
-            string installInformation = this.RegistryHelper.GetValueFromRegistry(RegistryHive.LocalMachine, RegistryView.Registry64, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall", "DisplayName") as string;
+            string installInformation = this.FindClientDisplayName(RegistryView.Registry64);
             if (installInformation != null && installInformation.Contains(myIxrozaViaClientName))
             {
                 return true;
             }
 
-            installInformation = this.RegistryHelper.GetValueFromRegistry(RegistryHive.LocalMachine, RegistryView.Registry32, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall", "DisplayName") as string;
+            installInformation = this.FindClientDisplayName(RegistryView.Registry32);
             if (installInformation != null && installInformation.Contains(myIxrozaViaClientName))
             {
                 return true;
@@ -173,6 +173,35 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
 
             this.Log.Info("ixroza via client is not installed on the system");
             return false;
+        }
+
+        /// <summary>
+        /// Finds the display name of the ixroza via client among the product subkeys of the Uninstall key
+        /// </summary>
+        /// <param name="view">the registry view to search</param>
+        /// <returns>the matching display name, or null if none is found</returns>
+        private string FindClientDisplayName(RegistryView view)
+        {
+            const string uninstallKeyPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
+            using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view))
+            using (RegistryKey uninstallKey = baseKey.OpenSubKey(uninstallKeyPath))
+            {
+                if (uninstallKey == null)
+                {
+                    return null;
+                }
+
+                foreach (string subKeyName in uninstallKey.GetSubKeyNames())
+                {
+                    string displayName = this.RegistryHelper.GetValueFromRegistry(RegistryHive.LocalMachine, view, uninstallKeyPath + @"\" + subKeyName, "DisplayName") as string;
+                    if (displayName != null && displayName.Contains(myIxrozaViaClientName))
+                    {
+                        return displayName;
+                    }
+                }
+            }
+
+            return null;
         }
     }
 }

@@ -13,6 +13,7 @@ using ixroza.Applications.Installer.Extensibility;
 using ixroza.Applications.Installer.MessageBoxHandling;
 using ixroza.Applications.Installer.MessageBoxHandling.ViewModels;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Apps.Tests.Preconditions
@@ -88,6 +89,29 @@ namespace Apps.Tests.Preconditions
             // This machine is not 64-bit Windows 11 or later.
             Assert.Equal(PreConditionBasedInstallationFlag.ABORT, service.ExecutePreConditionDelegate(ExecutablePreconditions.WELCOMEPRECONDITION));
             Assert.Equal(new[] { "Installation Aborted" }, user.Titles);
+        }
+
+        [Fact]
+        public void WelcomeAbortsWhenTheClientIsInstalledUnderItsOwnUninstallKey()
+        {
+            const string product = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{ixroza-via-client-test}";
+            using (RegistryKey machine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            {
+                using (RegistryKey key = machine.CreateSubKey(product))
+                {
+                    key.SetValue("DisplayName", "ixroza.via - ixroza.via Client");
+                }
+
+                try
+                {
+                    Assert.Equal(PreConditionBasedInstallationFlag.ABORT, service.ExecutePreConditionDelegate(ExecutablePreconditions.WELCOMEPRECONDITION));
+                    Assert.Equal(new[] { " Installation failed." }, user.Titles);
+                }
+                finally
+                {
+                    machine.DeleteSubKeyTree(product);
+                }
+            }
         }
 
         [Fact]
