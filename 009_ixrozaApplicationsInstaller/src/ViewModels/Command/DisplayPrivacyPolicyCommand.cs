@@ -81,8 +81,9 @@ namespace ixroza.Applications.Installer.ViewModels.Command
                 // "privacypolicy" is the document key sent to the distribution service plugin; a
                 // null result means nothing is opened.
                 string file =
+                    Context.DistributionServicePlugin == null ? null :
                     await
-                        Context.DistributionServicePlugin?.GetProductDocument(
+                        Context.DistributionServicePlugin.GetProductDocument(
                             "privacypolicy",
                             culture.Name);
                 if (file != null)
