@@ -80,8 +80,9 @@ namespace ixroza.Applications.Installer.ViewModels.Command
                 // "termsofuse" is the document key sent to the distribution service plugin; when
                 // it returns null nothing is started.
                 string file =
+                    Context.DistributionServicePlugin == null ? null :
                     await
-                        Context.DistributionServicePlugin?.GetProductDocument(
+                        Context.DistributionServicePlugin.GetProductDocument(
                             "termsofuse",
                             culture.Name);
                 if (file != null)
