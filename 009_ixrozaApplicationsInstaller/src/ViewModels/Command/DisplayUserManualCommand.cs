@@ -81,8 +81,9 @@ namespace ixroza.Applications.Installer.ViewModels.Command
                 // "userdocumentation" is the document key sent to the distribution service plugin;
                 // a null result opens nothing.
                 string file =
-                    await
-                        Context.DistributionServicePlugin?.GetProductDocument(
+                    Context.DistributionServicePlugin == null
+                        ? null
+                        : await Context.DistributionServicePlugin.GetProductDocument(
                             "userdocumentation",
                             culture.Name);
                 if (file != null)
