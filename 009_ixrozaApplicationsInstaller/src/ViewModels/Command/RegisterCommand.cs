@@ -178,7 +178,18 @@ namespace ixroza.Applications.Installer.ViewModels.Command
             // the else branch is taken.
             if (!Context.IsOfflineModeActivated)
             {
-                intendedVersionInfo = await Context.GetIntendedVersion();
+                try
+                {
+                    intendedVersionInfo = await Context.GetIntendedVersion();
+                }
+                catch (HttpRequestException httpRequestException)
+                {
+                    Context.Bootstrapper.Log(LogLevel.Error, string.Format("Fetching intended version failed: {0}", httpRequestException));
+                    Context.ProgressIsThinking = false;
+                    Context.CurrentWizard = ApplicationViews.ApplicationWizards[WizardPages.RegistrationWizard];
+                    MessageBoxProvider.ShowMessage(Properties.Resources.MessageBox_Title_RegistrationFailed, Properties.Resources.MessageBox_Content_RegisterInvalidUriError, "error");
+                    return;
+                }
             }
 
             // Any difference in version leads here, including an intended version that is lower
