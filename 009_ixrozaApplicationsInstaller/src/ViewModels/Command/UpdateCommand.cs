@@ -154,6 +154,8 @@ namespace ixroza.Applications.Installer.ViewModels.Command
                        else
                        {
                            Context.Bootstrapper.Log(LogLevel.Verbose, "Unable to find the setup exe to do uninstalltaion of previous version");
+                           Context.ProgressIsThinking = false;
+                           Context.CurrentWizard = ApplicationViews.ApplicationWizards[WizardPages.SkipUpgradeWizard];
                        }
                    });
             }
