@@ -222,6 +222,7 @@ namespace ixroza.Applications.Installer.ViewModels.Event
                         if (this.Display != Display.Full)
                         {
                             this.Context.ExitResult = Result.Restart;
+                            exitAutomatically = true;
                         }
                     }
                 }
