@@ -58,10 +58,11 @@ namespace ixroza.Applications.Installer.ViewModels.Extension
 
             // Any other section type or a missing "extensions" section falls through to the empty
             // result.
-            if (ConfigurationManagerWrapper.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None).GetSection("extensions") is ExtensionsSection section)
+            if (ConfigurationManagerWrapper.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None).GetSection("extensions") is ExtensionsSection section
+                && section.Extensions.Count > 0)
             {
                 // Only the first extension entry is used; extra entries are ignored, and an empty
-                // collection throws here rather than returning empty.
+                // collection falls through to the empty result.
                 return section.Extensions[0].Type;
             }
             Context.Bootstrapper.Log(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LogLevel.Standard, string.Format("Extension configutaion file : {0} does not exits", extensionFileName));
