@@ -425,7 +425,7 @@ namespace siemens.zallabex.ui.wpf
                             // The prefix length comes from the typed text, but the substrings come
                             // from the field, so the field's casing is kept. Example: typing "ab"
                             // against "Abc" gives a dimmed "Ab" and a normal "c".
-                            if (item[i].ToString().ToLower().StartsWith(searchTextBox.Text.ToLower()))
+                            if (item[i].ToString().ToLower().StartsWith(searchTextBox.Text.ToLower(), StringComparison.Ordinal))
                             {
                                 start = start + searchTextBox.Text.Length;
                             }
