@@ -378,10 +378,8 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                             this.MonitorSelectionScaleFactor = Int32.Parse(maxResWithScaleArray[2], NumberStyles.None, CultureInfo.InvariantCulture);
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is IndexOutOfRangeException)
                     {
-                        if (!(ex is FormatException || ex is OverflowException || ex is IndexOutOfRangeException))
-                            throw;
                         traceScope.Info("scale factor configuration not usable {0}", config);
                         this.MonitorSelectionScaleFactor = DEFAULT_MONITORSELECTION_SCALEFACTOR;
                     }

@@ -254,8 +254,7 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect
                 // clicked on upper triangle
                 Value -= SmallIncrement;
             }
-            else if (e.Location.Y <
-                     SliderTop())
+            else if (e.Location.Y < SliderTop())
             {
                 // clicked upon upper part of slider
                 Value -= BigIncrement;
@@ -265,9 +264,7 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect
                 // clicked on lower triangle
                 Value += SmallIncrement;
             }
-            else if (e.Location.Y >
-                     (SliderTop() +
-                      mySliderHeight))
+            else if (e.Location.Y > SliderTop() + mySliderHeight)
             {
                 // clicked upon lower part of slider
                 Value += BigIncrement;
