@@ -149,7 +149,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
         /// Required method for Designer support - do not modify the contents of this method with the code editor.
         /// </summary>
         [SuppressMessage(RVCodeAnalysisRules.MicrosoftMaintainability,
-                         RVCodeAnalysisRules.InitializeComponentIsTooLongFixed,
+                         RVCodeAnalysisRules.AvoidExcessiveComplexity,
                          Justification = "It is generated.")]
         [SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors", Justification = "Legacy code.")]
         private void InitializeComponent()

@@ -23,54 +23,54 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
             {
                 Environment.ExitCode = 0;
 
-                string[] cla = Environment.GetCommandLineArgs();
+                string[] cmdArgs = Environment.GetCommandLineArgs();
                 // Index 0 is the executable path, so scanning starts at 1. Options are matched
                 // case-insensitively, and an unknown argument is skipped.
-                for (int i = 1; i < cla.Length; i++)
+                for (int i = 1; i < cmdArgs.Length; i++)
                 {
-                    if (cla[i].ToLower() == "/debug")
+                    if (cmdArgs[i].ToLower() == "/debug")
                     {
                         System.Diagnostics.Debugger.Launch();
                     }
-                    else if (cla[i].ToLower() == "/trace")
+                    else if (cmdArgs[i].ToLower() == "/trace")
                     {
                         RVTraceDomain.TraceConfig = "file ixroza.RemoteAccess.ExpertI";
                     }
-                    else if (cla[i].ToLower() == "/trace=stdout")
+                    else if (cmdArgs[i].ToLower() == "/trace=stdout")
                     {
                         RVTraceDomain.TraceConfig = "stdout ixroza.RemoteAccess.ExpertI";
                     }
-                    else if (cla[i].ToLower() == "/shutdown" && i < cla.Length - 1)
+                    else if (cmdArgs[i].ToLower() == "/shutdown" && i < cmdArgs.Length - 1)
                     {
                         // NumberStyles.None rejects signs, spaces and separators, so "-1" or " 5"
                         // throws FormatException and the catch below reports it with exit code 1.
-                        CommandlineActions.ShutdownViewer(Int32.Parse(cla[++i], System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture));
+                        CommandlineActions.ShutdownViewer(Int32.Parse(cmdArgs[++i], System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture));
                         return;
                     }
-                    else if (cla[i].ToLower() == "/close" && i < cla.Length - 1)
+                    else if (cmdArgs[i].ToLower() == "/close" && i < cmdArgs.Length - 1)
                     {
-                        CommandlineActions.CloseViewer(cla[++i]);
+                        CommandlineActions.CloseViewer(cmdArgs[++i]);
                         return;
                     }
-                    else if (cla[i].ToLower() == "/changedefaultport" && i < cla.Length - 1)
+                    else if (cmdArgs[i].ToLower() == "/changedefaultport" && i < cmdArgs.Length - 1)
                     {
-                        ExpertIProxyFactory.RemoteAccessSettings.SetVncServerPort(DeploymentContext.Integrated, Int32.Parse(cla[++i], System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture));
+                        ExpertIProxyFactory.RemoteAccessSettings.SetVncServerPort(DeploymentContext.Integrated, Int32.Parse(cmdArgs[++i], System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture));
                         return;
                     }
-                    else if (cla[i].ToLower() == "/postinstall" && i < cla.Length - 1)
+                    else if (cmdArgs[i].ToLower() == "/postinstall" && i < cmdArgs.Length - 1)
                     {
                         // If two values follow, the second is passed as the password. Any further
                         // arguments are never read, because the method returns right after.
-                        if (i < cla.Length - 2)
+                        if (i < cmdArgs.Length - 2)
                         {   // VncPassword was supplied.
-                            Environment.ExitCode = CommandlineActions.PostInstall(cla[i + 1], cla[i + 2]);
+                            Environment.ExitCode = CommandlineActions.PostInstall(cmdArgs[i + 1], cmdArgs[i + 2]);
                             i = i + 2;
                         }
                         else
                         {   // No VncPassword was supplied.
                             // ExitCode is set from the action's result so a calling installer can
                             // test it, and the return skips the window.
-                            Environment.ExitCode = CommandlineActions.PostInstall(cla[++i], null);
+                            Environment.ExitCode = CommandlineActions.PostInstall(cmdArgs[++i], null);
                         }
                         return;
                     }

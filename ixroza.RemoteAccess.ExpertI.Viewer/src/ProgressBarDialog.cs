@@ -189,10 +189,10 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
 		{
 			using (new RVTrace(myTraceDomain, "ProgressBarDialog_Shown"))
 			{
-				int num = RemoteViewerMainForm.SendMessageToWindowHost(WindowHost, 11768, Handle);
+				int hostReply = RemoteViewerMainForm.SendMessageToWindowHost(WindowHost, 11768, Handle);
 				// A reply of 1 means the host embeds the dialog, and then dragging by the title is
 				// disabled.
-				myIsEmbbededInHostingWindow = (num == 1);
+				myIsEmbbededInHostingWindow = (hostReply == 1);
 				myDialogShownMsgToParentSent = true;
 				myProgressBar.Enabled = true;
 				LastClientRectangle = Bounds;
@@ -242,21 +242,21 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
 		{
 			if (myIsMouseDown && e.Button == MouseButtons.Left)
 			{
-				int num = e.Location.X - myLastMouseDownPosition.X;
-				int num2 = e.Location.Y - myLastMouseDownPosition.Y;
-				if (num != 0)
+				int deltaX = e.Location.X - myLastMouseDownPosition.X;
+				int deltaY = e.Location.Y - myLastMouseDownPosition.Y;
+				if (deltaX != 0)
 				{
-					base.Left += num;
+					base.Left += deltaX;
 				}
-				if (num2 != 0)
+				if (deltaY != 0)
 				{
-					base.Top += num2;
+					base.Top += deltaY;
 				}
 				myLastMouseDownPosition = e.Location;
 				// The form has just moved under a fixed cursor, so the label-relative point shifts
 				// by the same delta. Subtracting it keeps the original grab point as the anchor:
 				// grab at X=10, cursor at 15, form moves 5, stored X is 10 again.
-				myLastMouseDownPosition.Offset(-num, -num2);
+				myLastMouseDownPosition.Offset(-deltaX, -deltaY);
 				LastClientRectangle = Bounds;
 			}
 		}

@@ -8,6 +8,6 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
         internal const string MicrosoftPerformance = "Microsoft.Performance";
         internal const string AvoidUncalledPrivateCode = "CA1811:AvoidUncalledPrivateCode";
         internal const string MicrosoftMaintainability = "Microsoft.Maintainability";
-        internal const string InitializeComponentIsTooLongFixed = "CA1502:AvoidExcessiveComplexity";
+        internal const string AvoidExcessiveComplexity = "CA1502:AvoidExcessiveComplexity";
     }
 }

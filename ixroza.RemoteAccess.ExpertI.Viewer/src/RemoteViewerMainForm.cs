@@ -1958,10 +1958,10 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 {
                     // The menu icon rolls in near its configured area only outside full screen.
                     // Any mouse position on the top pixel row rolls it in.
-                    var purposeNearMenuIcon = !myFullScreen && ((absy >= 0) && (absy < myClientMenuIconRollInAreaY) && (absx >= 0) && (absx < myClientMenuIconRollInAreaX));
+                    var mouseNearMenuIcon = !myFullScreen && ((absy >= 0) && (absy < myClientMenuIconRollInAreaY) && (absx >= 0) && (absx < myClientMenuIconRollInAreaX));
                     var localBarMousePositionReached = (absy == 0);
 
-                    if (purposeNearMenuIcon || localBarMousePositionReached)
+                    if (mouseNearMenuIcon || localBarMousePositionReached)
                     {
                         myMenuInvoker.RollInMenuIcon();
                     }

@@ -131,10 +131,10 @@ namespace ixroza.RemoteAccess.ExpertI
 		{
 			using (new RVTrace(myTraceDomain, "IsVncServerInstalled"))
 			{
-				string state = ((IRemoteAccessSettings)this).GetVncServerPath(context);
-				if (String.IsNullOrWhiteSpace(state))
+				string vncServerPath = ((IRemoteAccessSettings)this).GetVncServerPath(context);
+				if (String.IsNullOrWhiteSpace(vncServerPath))
 					return false;
-				return File.Exists(state.Trim('"'));
+				return File.Exists(vncServerPath.Trim('"'));
 			}
 		}
 

@@ -26,8 +26,8 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Security {
         private uint[] m_count = new uint[2];
         private byte[] m_buffer = new byte[64];
         private byte[] m_digest = new byte[20];
-        private byte[] myData1 = new byte[] { 0x80 };
-        private byte[] myData2 = new byte[] { 0x00 };
+        private byte[] myPaddingStartByte = new byte[] { 0x80 };
+        private byte[] myPaddingZeroByte = new byte[] { 0x00 };
         private uint[] m_block = new uint[16];
 
 
@@ -234,10 +234,10 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Security {
                 finalcount[i] = (byte)((m_count[i >= 4 ? 0 : 1] >> ((3 - (i & 3)) * 8)) & 0x000000FF);
             }
 
-            Update(myData1, 1);
+            Update(myPaddingStartByte, 1);
 
             while ((m_count[0] & 504) != 448) {
-                Update(myData2, 1);
+                Update(myPaddingZeroByte, 1);
             }
 
             Update(finalcount, 8);

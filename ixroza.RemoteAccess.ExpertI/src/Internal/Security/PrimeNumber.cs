@@ -85,18 +85,18 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Security {
         internal static UInt64 CalculateModularPotency(UInt64 g, UInt64 a, UInt64 p) {
             const UInt64 mostSignificantBitMask = 0x8000000000000000;
 
-            UInt64 f2 = 1;
+            UInt64 result = 1;
             for (int i = 0; i < 64; i++) {
-                f2 = (f2 * f2) % p;
+                result = (result * result) % p;
 
                 if ((a & mostSignificantBitMask) != 0) {
-                    f2 = (f2 * g) % p;
+                    result = (result * g) % p;
                 }
 
                 a = a << 1;
             }
 
-            return f2;
+            return result;
         }
     }
 
