@@ -83,11 +83,11 @@ namespace siemens.zallabex.ui.wpf
         {
             // Header CheckBoxes use their own set of commands, so a header click never triggers
             // the row commands.
-            if (sender is CheckBox caderValue) {
-                var dataGrid = VisualTreeFacade.TryFindParent<DataGrid>(caderValue);
+            if (sender is CheckBox headerCheckBox) {
+                var dataGrid = VisualTreeFacade.TryFindParent<DataGrid>(headerCheckBox);
                 // When no HeaderCheckedCommand is set on the grid, the event does nothing.
                 if (GetHeaderCheckedCommand(dataGrid) != null && GetHeaderCheckedCommand(dataGrid).CanExecute(null)) {
-                    GetHeaderCheckedCommand(dataGrid).Execute(caderValue);
+                    GetHeaderCheckedCommand(dataGrid).Execute(headerCheckBox);
                 }
             }
         }
@@ -96,10 +96,10 @@ namespace siemens.zallabex.ui.wpf
         private static void HeaderUnChecked_Executed(object sender, RoutedEventArgs e)
         {
             // Mirrors the header Checked handler for the unchecked state.
-            if (sender is CheckBox caderValue) {
-                var dataGrid = VisualTreeFacade.TryFindParent<DataGrid>(caderValue);
+            if (sender is CheckBox headerCheckBox) {
+                var dataGrid = VisualTreeFacade.TryFindParent<DataGrid>(headerCheckBox);
                 if (GetHeaderUnCheckedCommand(dataGrid) != null && GetHeaderUnCheckedCommand(dataGrid).CanExecute(null)) {
-                    GetHeaderUnCheckedCommand(dataGrid).Execute(caderValue);
+                    GetHeaderUnCheckedCommand(dataGrid).Execute(headerCheckBox);
                 }
             }
         }
@@ -108,10 +108,10 @@ namespace siemens.zallabex.ui.wpf
         private static void HeaderIndeterminate_Executed(object sender, RoutedEventArgs e)
         {
             // Mirrors the header Checked handler for the indeterminate state.
-            if (sender is CheckBox caderValue) {
-                var dataGrid = VisualTreeFacade.TryFindParent<DataGrid>(caderValue);
+            if (sender is CheckBox headerCheckBox) {
+                var dataGrid = VisualTreeFacade.TryFindParent<DataGrid>(headerCheckBox);
                 if (GetHeaderIndeterminateCommand(dataGrid) != null && GetHeaderIndeterminateCommand(dataGrid).CanExecute(null)) {
-                    GetHeaderIndeterminateCommand(dataGrid).Execute(caderValue);
+                    GetHeaderIndeterminateCommand(dataGrid).Execute(headerCheckBox);
                 }
             }
         }

@@ -38,10 +38,10 @@ namespace siemens.zallabex.ui.wpf
                 return true;
             }
 
-            double eps = value1 - value2;
+            double difference = value1 - value2;
             // Both bounds are strict, so a difference of exactly Epsilon is not close; NaN on
             // either side returns false.
-            return eps < Epsilon && eps > -Epsilon;
+            return difference < Epsilon && difference > -Epsilon;
         }
 
         /// <summary>

@@ -25,10 +25,10 @@ namespace siemens.zallabex.ui.wpf
         public static async Task Show(object content, string area, TimeSpan? expirationTime, OnCloseEvent onClose, OnCloseEventWithSenderEvent onCloseEventWithSender, bool isReturnOnCloseSender)
         {
             // Falls back to the current thread's dispatcher when no Application exists.
-            var _dispatcher = Application.Current?.Dispatcher ?? Dispatcher.CurrentDispatcher;
-            if (!_dispatcher.CheckAccess())
+            var dispatcher = Application.Current?.Dispatcher ?? Dispatcher.CurrentDispatcher;
+            if (!dispatcher.CheckAccess())
             {
-                await _dispatcher.BeginInvoke(new Action(async () =>
+                await dispatcher.BeginInvoke(new Action(async () =>
                 {
                     // Only the callback matching isReturnOnCloseSender is forwarded; the other is
                     // passed as null.

@@ -182,18 +182,18 @@ namespace siemens.zallabex.ui.wpf
         /// <returns>Extra number of days in the first row in MonthView</returns>
         int GetNumberOfDisplayedDaysFromPreviousMonth(DateTime firstOfMonth)
         {
-            int num;
+            int daysFromPreviousMonth;
             DayOfWeek firstDayOfWeek = _calendar.GetDayOfWeek(firstOfMonth);
             if (Owner != null)
-                num = ((int)firstDayOfWeek - (int)Owner.FirstDayOfWeek + MONTH_COLUMN) % MONTH_COLUMN;
+                daysFromPreviousMonth = ((int)firstDayOfWeek - (int)Owner.FirstDayOfWeek + MONTH_COLUMN) % MONTH_COLUMN;
             else
-                num = ((int)firstDayOfWeek - (int)CalendarHelper.GetDateFormat(CalendarHelper.GetCulture(this)).FirstDayOfWeek + MONTH_COLUMN) % MONTH_COLUMN;
+                daysFromPreviousMonth = ((int)firstDayOfWeek - (int)CalendarHelper.GetDateFormat(CalendarHelper.GetCulture(this)).FirstDayOfWeek + MONTH_COLUMN) % MONTH_COLUMN;
             // A zero offset becomes a full week, so the first row of day buttons always holds days
             // of the previous month. With 42 cells this leaves 0 to 35 days for the rest of the
             // grid.
-            if (num == 0)
+            if (daysFromPreviousMonth == 0)
                 return MONTH_COLUMN;
-            return num;
+            return daysFromPreviousMonth;
         }
 
         ///<summary>

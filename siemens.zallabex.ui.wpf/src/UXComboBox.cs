@@ -660,8 +660,8 @@ namespace siemens.zallabex.ui.wpf
             Popup popup = (Popup)sender;
             // The template must contain an element named "dropDownBorder" with a child; that child
             // gets focus when the popup opens.
-            Decorator _dropDownBorder = (Decorator)popup.FindName("dropDownBorder");
-            UIElement child = _dropDownBorder.Child;
+            Decorator dropDownBorder = (Decorator)popup.FindName("dropDownBorder");
+            UIElement child = dropDownBorder.Child;
             child.Focus();
         }
 

@@ -349,7 +349,7 @@ namespace siemens.zallabex.ui.wpf
             {
                 Type t = items[item].GetType();
                 PropertyInfo[] pi = t.GetProperties(BindingFlags.Public | BindingFlags.Instance);
-                object[] arrr = new object[pi.Length];
+                object[] propertyValues = new object[pi.Length];
                 List<string> searchList = new List<string>();
                 // Entries whose type is in the System namespace, such as string or int, are
                 // skipped here and handled as whole values below.
@@ -359,10 +359,10 @@ namespace siemens.zallabex.ui.wpf
                     {
                         // Every public instance property is read. Null values are dropped, so the
                         // lists for different entries can differ in length.
-                        arrr[i] = pi[i].GetValue(items[item], null);
-                        if (arrr[i] != null)
+                        propertyValues[i] = pi[i].GetValue(items[item], null);
+                        if (propertyValues[i] != null)
                         {
-                            searchList.Add(arrr[i].ToString());
+                            searchList.Add(propertyValues[i].ToString());
                         }
                     }
                     array.Add(searchList);

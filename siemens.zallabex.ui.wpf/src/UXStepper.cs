@@ -248,7 +248,7 @@ namespace siemens.zallabex.ui.wpf
 						string labelPath = this.GetBindingValue(UXStepperItem.LabelProperty, frameworkElement);
 						string informationPath = this.GetBindingValue(UXStepperItem.InformationProperty, frameworkElement);
 						string typePath = this.GetBindingValue(UXStepperItem.TypeProperty, frameworkElement);
-						string toolTipdataPath = this.GetBindingValue(UXStepperItem.ToolTipProperty, frameworkElement);
+						string toolTipPath = this.GetBindingValue(UXStepperItem.ToolTipProperty, frameworkElement);
 				        string toolTipTitlePath = GetBindingValue(UXStepperItem.ToolTipTitleProperty, frameworkElement);
                         string toolTipSourcePath = GetBindingValue(UXStepperItem.ToolTipSourceProperty, frameworkElement);
 
@@ -268,7 +268,7 @@ namespace siemens.zallabex.ui.wpf
 							{
 								BindProperty(item, frameworkElement, property, UXStepperItem.InformationProperty);
 							}
-							if (toolTipdataPath.Equals(property.Name))
+							if (toolTipPath.Equals(property.Name))
 							{
 								BindProperty(item, frameworkElement, property, UXStepperItem.ToolTipProperty);
 							}
@@ -325,8 +325,8 @@ namespace siemens.zallabex.ui.wpf
 						string labelPath = this.GetBindingValue(UXStepperItem.LabelProperty, frameworkElement);
 						string informationPath = this.GetBindingValue(UXStepperItem.InformationProperty, frameworkElement);
 						string typePath = this.GetBindingValue(UXStepperItem.TypeProperty, frameworkElement);
-						string toolTipdataPath = this.GetBindingValue(UXStepperItem.ToolTipSourceProperty, frameworkElement);
-						string tooltipContentPath = this.GetBindingValue(UXStepperItem.ToolTipProperty, frameworkElement);
+						string toolTipSourcePath = this.GetBindingValue(UXStepperItem.ToolTipSourceProperty, frameworkElement);
+						string toolTipPath = this.GetBindingValue(UXStepperItem.ToolTipProperty, frameworkElement);
 						string toolTipTitlePath = GetBindingValue(UXStepperItem.ToolTipTitleProperty, frameworkElement);
 
 						Type type = item.GetType();
@@ -342,11 +342,11 @@ namespace siemens.zallabex.ui.wpf
 							{
 								BindProperty(item, frameworkElement, property, UXStepperItem.InformationProperty);
 							}
-							if (toolTipdataPath.Equals(property.Name))
+							if (toolTipSourcePath.Equals(property.Name))
 							{
 								BindProperty(item, frameworkElement, property, UXStepperItem.ToolTipSourceProperty);
 							}
-							if (tooltipContentPath.Equals(property.Name))
+							if (toolTipPath.Equals(property.Name))
 							{
 								BindProperty(item, frameworkElement, property, UXStepperItem.ToolTipProperty);
 							}

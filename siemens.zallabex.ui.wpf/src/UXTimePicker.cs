@@ -454,11 +454,11 @@ namespace siemens.zallabex.ui.wpf
         [ExcludeFromCodeCoverage]
         protected virtual void OnIsDropDownOpen(DependencyPropertyChangedEventArgs e)
         {
-            bool _isOpen = (bool)e.NewValue;
-            if (PART_Popup != null && PART_Popup.IsOpen != _isOpen)
+            bool isOpen = (bool)e.NewValue;
+            if (PART_Popup != null && PART_Popup.IsOpen != isOpen)
             {
-                PART_Popup.IsOpen = _isOpen;
-                if (_isOpen)
+                PART_Popup.IsOpen = isOpen;
+                if (isOpen)
                 {
                     PART_TextBox.Focus();
                 }

@@ -302,9 +302,9 @@ namespace ixroza.Applications.Installer.ViewModels.Event
                         // LocalSource starts with that folder.
                         if (ResumeType == ResumeType.Reboot || ResumeType == ResumeType.Interrupted)
                         {
-                            string getProcessFolder = WixInformation.GetVariableValue("WixBundleOriginalSourceFolder");
+                            string originalSourceFolder = WixInformation.GetVariableValue("WixBundleOriginalSourceFolder");
                             Context.Bootstrapper.Log(LogLevel.Verbose, "WixBundleOriginalSourceFolder  :" + WixInformation.GetVariableValue("WixBundleOriginalSourceFolder"));
-                            downloadedPackage = resolveSourceEventArgs.LocalSource.Substring(getProcessFolder.Length);
+                            downloadedPackage = resolveSourceEventArgs.LocalSource.Substring(originalSourceFolder.Length);
                         }
                         else
                         {
@@ -323,16 +323,15 @@ namespace ixroza.Applications.Installer.ViewModels.Event
                         downloadedPackage = downloadedPackage.Replace("\\", "/");
                     }
 
-                    // This creates an empty temp file that the payload is written into; despite
-                    // its name it is a file path.
-                    string destinationFolder = Path.GetTempFileName();
+                    // This creates an empty temp file that the payload is written into.
+                    string tempFileName = Path.GetTempFileName();
 
                     Context.UIDispatcher.Invoke(new Action(() =>
                     {
-                        this.myTempFiles.Add(destinationFolder);
+                        this.myTempFiles.Add(tempFileName);
                     }));
 
-                    Context.Bootstrapper.Log(LogLevel.Verbose, $"Downloading Payload {resolveSourceEventArgs.PayloadId} for {resolveSourceEventArgs.PackageOrContainerId} for version {Context.CurrentInstallerVersion} from {downloadedPackage} to temp file {destinationFolder}");
+                    Context.Bootstrapper.Log(LogLevel.Verbose, $"Downloading Payload {resolveSourceEventArgs.PayloadId} for {resolveSourceEventArgs.PackageOrContainerId} for version {Context.CurrentInstallerVersion} from {downloadedPackage} to temp file {tempFileName}");
 
                     DownloadedBytes = 0;
 
@@ -343,12 +342,12 @@ namespace ixroza.Applications.Installer.ViewModels.Event
                     // error dialog.
                     do
                     {
-                        downloadStatus = StartPackageDownload(destinationFolder, downloadedPackage);
+                        downloadStatus = StartPackageDownload(tempFileName, downloadedPackage);
                     } while (downloadStatus == DownloadStatus.RETRY);
 
                     if (downloadStatus == DownloadStatus.SUCCESS)
                     {
-                        Context.Bootstrapper.SetLocalSource(resolveSourceEventArgs.PackageOrContainerId, resolveSourceEventArgs.PayloadId, destinationFolder);
+                        Context.Bootstrapper.SetLocalSource(resolveSourceEventArgs.PackageOrContainerId, resolveSourceEventArgs.PayloadId, tempFileName);
                         // Retry makes Burn resolve the payload again, now from the local source
                         // set above.
                         resolveSourceEventArgs.Result = Result.Retry;
