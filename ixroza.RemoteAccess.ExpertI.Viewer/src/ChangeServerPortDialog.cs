@@ -71,9 +71,9 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
             btnCancel.Text = ixroza.RemoteAccess.ExpertI.Resources.CHANGESERVERPORT_BUTTON_CANCEL;
             lblPort.Text = ixroza.RemoteAccess.ExpertI.Resources.CHANGESERVERPORT_LABEL_PORT;
             lblPortInfoMsg.Text = ixroza.RemoteAccess.ExpertI.Resources.CHANGESERVERPORT_INFOMSG;
-            picPortInfo.Image = (Image)ixroza.RemoteAccess.ExpertI.Resources.Information.ToBitmap();
-            btnDlgCancel.Image = (Image)ixroza.RemoteAccess.ExpertI.Resources.Close_Dialog;
-            btnDlgHelp.Image = (Image)ixroza.RemoteAccess.ExpertI.Resources.Help_Dialog;
+            picPortInfo.Image = ixroza.RemoteAccess.ExpertI.Resources.Information.ToBitmap();
+            btnDlgCancel.Image = ixroza.RemoteAccess.ExpertI.Resources.Close_Dialog;
+            btnDlgHelp.Image = ixroza.RemoteAccess.ExpertI.Resources.Help_Dialog;
             btnDlgHelp.Visible = context != default(DeploymentContext);
 
             // Centers the borderless text box vertically inside its background panel, which acts

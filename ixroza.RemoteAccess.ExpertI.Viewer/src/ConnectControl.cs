@@ -172,7 +172,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
 
                 myFontAndColorHandler.SetListConnectionStyle(myConnectionListScrollbar);
 
-                ((Control)myConnectionListScrollbar).Left = lstConnections.Right - ((Control)myConnectionListScrollbar).Width;
+                myConnectionListScrollbar.Left = lstConnections.Right - myConnectionListScrollbar.Width;
                 myConnectionListScrollbar.ValueChanged += delegate(Object sender, EventArgs ev)
                 {
                     // Visibility must be updated before names are refreshed, because names are
@@ -565,15 +565,15 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
         {
             using (new RVTrace(myTraceDomain, "SetupScrollbar"))
             {
-                ((Control)myConnectionListScrollbar).Visible = (mySettings.Count > myNumOfVisibleItems);
+                myConnectionListScrollbar.Visible = (mySettings.Count > myNumOfVisibleItems);
 
                 // When the scrollbar is visible the list stops at its left edge. When it is hidden
                 // the list widens over the space the scrollbar would take.
-                lstConnections.Width = ((Control)myConnectionListScrollbar).Visible ? ((Control)myConnectionListScrollbar).Left - lstConnections.Left : ((Control)myConnectionListScrollbar).Right - lstConnections.Left;
+                lstConnections.Width = myConnectionListScrollbar.Visible ? myConnectionListScrollbar.Left - lstConnections.Left : myConnectionListScrollbar.Right - lstConnections.Left;
                 // The scrollbar range comes from the total count and the page size. For example,
                 // 20 items with 12 visible allow offsets of 0 to 8.
                 myConnectionListScrollbar.SetValues(mySettings.Count, myNumOfVisibleItems);
-                if (!((Control)myConnectionListScrollbar).Visible)
+                if (!myConnectionListScrollbar.Visible)
                 {
                     // With no scrollbar the list must show from the first row. A leftover offset
                     // would hide the top rows with no way to scroll back.

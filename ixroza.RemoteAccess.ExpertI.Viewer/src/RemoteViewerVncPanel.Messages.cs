@@ -223,7 +223,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                         // The dimensions are packed with width in the low 16 bits and height in
                         // the high 16 bits. For example, 0x04000500 gives width 1280 and height
                         // 1024.
-                        uint lParamAsUInt = (uint)((long)(IntPtr)m.LParam);
+                        uint lParamAsUInt = (uint)(long)m.LParam;
                         tm.Info("WM_SYSCOMMAND message received, WParam=ID_NEWFRAMEBUFFERDIMENSIONS LParam=0x{0:x}", lParamAsUInt);
                         
                         BeginInvoke(new EventHandler(delegate
@@ -235,7 +235,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                     }
                     else if (m.WParam == (IntPtr)ID_NEWSCALEDDIMENSIONS)
                     {
-                        uint lParamAsUInt = (uint)((long)(IntPtr)m.LParam);
+                        uint lParamAsUInt = (uint)(long)m.LParam;
                         tm.Info("WM_SYSCOMMAND message received, WParam=ID_NEWSCALEDDIMENSIONS LParam=0x{0:x}", lParamAsUInt);
                         BeginInvoke(new EventHandler(delegate
                         {
@@ -246,7 +246,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                     }
                     else if (m.WParam == (IntPtr)ID_CURRENTMONITORINFO)
                     {
-                        int currentMonitorNumber = (int)(IntPtr)m.LParam;
+                        int currentMonitorNumber = (int)m.LParam;
                         tm.Info("WM_SYSCOMMAND message received, WParam=ID_CURRENTMONITORINFO LParam={0}", currentMonitorNumber);
 
                         BeginInvoke(new EventHandler(delegate
@@ -258,7 +258,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                     }
                     else if (m.WParam == (IntPtr)ID_WRITEMESSAGEINFO)
                     {
-                        int writeMessageInfo = (int)(IntPtr)m.LParam;
+                        int writeMessageInfo = (int)m.LParam;
                         tm.Info("WM_SYSCOMMAND message received, WParam=ID_WRITEMESSAGEINFO LParam={0}", writeMessageInfo);
 
                         BeginInvoke(new EventHandler(delegate
@@ -270,12 +270,12 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                     }
                     else if (m.WParam == (IntPtr)ID_CURRENTPIXELFORMAT)
                     {
-                        tm.Info("WM_SYSCOMMAND message received, WParam=ID_CURRENTPIXELFORMAT LParam={0}", (int)(IntPtr)m.LParam);
+                        tm.Info("WM_SYSCOMMAND message received, WParam=ID_CURRENTPIXELFORMAT LParam={0}", (int)m.LParam);
                         VncPixelFormat pixelFormat = VncPixelFormat.PFOther;
                         // If parsing fails, pixelFormat is set to default(VncPixelFormat), which
                         // is PFFullColor, not PFOther. A number that parses but has no name is
                         // stored as-is.
-                        Enum.TryParse(((int)(IntPtr)m.LParam).ToString(System.Globalization.CultureInfo.InvariantCulture), out pixelFormat);
+                        Enum.TryParse(((int)m.LParam).ToString(System.Globalization.CultureInfo.InvariantCulture), out pixelFormat);
                         BeginInvoke(new EventHandler(delegate
                         {
                             MainForm.OnVncPixelFormatChanged(pixelFormat);

@@ -408,10 +408,10 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
         int rounding = height / 2;
         System.Drawing.Drawing2D.GraphicsPath path =
           new System.Drawing.Drawing2D.GraphicsPath();
-        path.AddArc(rect.X, rect.Y, (float)height, (float)height, 180f, 90f);
+        path.AddArc(rect.X, rect.Y, height, height, 180f, 90f);
         path.AddLine(rect.X + rounding, rect.Y, rect.Width - rounding + 1, rect.Y);
         // The -1 keeps the right edge inside the last pixel column, matching Right - 1 below.
-        path.AddArc(rect.X + rect.Width - height - 1, rect.Y, (float)height, (float)height, 270f, 90f);
+        path.AddArc(rect.X + rect.Width - height - 1, rect.Y, height, height, 270f, 90f);
 
         path.AddLine(rect.Right - 1, rect.Y + rounding, rect.Right - 1, rect.Bottom - rounding + 1);
         path.AddArc((rect.Right - height) - 1, rect.Bottom - height, height, height, 0f, 90f);

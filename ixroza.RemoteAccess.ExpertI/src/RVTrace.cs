@@ -104,7 +104,7 @@ namespace ixroza.RemoteAccess.ExpertI
 		/// <returns>Either reference or <see cref="string"/> "(null)".</returns>
 		internal static object SafeRef(object obj)
 		{
-			return obj == null ? (object)"(null)" : obj;
+			return obj ?? "(null)";
 		}
 	}
 }

@@ -100,7 +100,7 @@ namespace siemens.zallabex.ui.wpf
             double trackLength = trackHorizontal.ActualWidth;
             // Maps track pixels to scroll offset. Example: 200 px track, 1000 scrollable width,
             // click at 50 gives multiplier 5 and offset 250.
-            double clicktoOffsetmultiplier = Convert.ToDouble(scrollViewer.ScrollableWidth / trackLength);
+            double clicktoOffsetmultiplier = scrollViewer.ScrollableWidth / trackLength;
             Point mouseposition = e.GetPosition(trackHorizontal);
             scrollViewer.ScrollToHorizontalOffset(mouseposition.X * clicktoOffsetmultiplier);
             // Handled so the click is not also processed as a page step.
@@ -110,7 +110,7 @@ namespace siemens.zallabex.ui.wpf
         private void TrackGridVertical_MouseDown(object sender, MouseButtonEventArgs e)
         {
             double trackLength = trackVertical.ActualHeight;
-            double clicktoOffsetmultiplier = Convert.ToDouble(scrollViewer.ScrollableHeight / trackLength);
+            double clicktoOffsetmultiplier = scrollViewer.ScrollableHeight / trackLength;
             // Position is taken relative to the track so the mapping starts at its top edge.
             Point mouseposition = Mouse.GetPosition(trackVertical);
             scrollViewer.ScrollToVerticalOffset(mouseposition.Y * clicktoOffsetmultiplier);

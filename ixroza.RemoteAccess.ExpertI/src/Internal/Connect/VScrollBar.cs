@@ -157,8 +157,8 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect
             // Slider height is proportional to the visible share, capped at the full track. With
             // 20 of 100 elements visible and a 79 px track, the height is 15 px. Max(1, …) avoids
             // dividing by zero on an empty list.
-            mySliderHeight = (Int32) Math.Min(visibleElements*remainingSliderHeight/Math.Max(1, numOfElements),
-                                              remainingSliderHeight);
+            mySliderHeight = Math.Min(visibleElements*remainingSliderHeight/Math.Max(1, numOfElements),
+                                     remainingSliderHeight);
             // Pixels per element step, using integer division. In the example above, (79 − 15) /
             // 80 gives 0, so the slider only jumps to the bottom when Value reaches the maximum.
             mySliderIncrement = (remainingSliderHeight - mySliderHeight)/Math.Max(1, (numOfElements - visibleElements));

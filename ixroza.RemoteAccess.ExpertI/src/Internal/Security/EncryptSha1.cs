@@ -206,9 +206,9 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Security {
             int i = 0;
             int j = (int)(m_count[0] >> 3) & 63;
 
-            if ((m_count[0] += (uint)(len << 3)) < (len << 3))
+            if ((m_count[0] += len << 3) < (len << 3))
                 m_count[1]++;
-            m_count[1] += (uint)(len >> 29);
+            m_count[1] += len >> 29;
 
             if (j + len > 63) {
                 i = 64 - j;
