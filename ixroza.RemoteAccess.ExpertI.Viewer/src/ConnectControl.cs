@@ -109,7 +109,6 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                 lblColTitleQuality.Text = ixroza.RemoteAccess.ExpertI.Resources.LISTHEADER_QUALITY;
 
                 System.Resources.ResourceManager tooltipResource = RemoteAccessSettings.CreateTooltipResourceManager ();
-                string moveUpToolTip = tooltipResource.GetString (RemoteAccessConstants.ToolsButtonMoveUpTooltipHelpID);
                 toolTip1.SetToolTip (btnMoveUp, tooltipResource.GetString (RemoteAccessConstants.ToolsButtonMoveUpTooltipHelpID));
                 toolTip1.SetToolTip (btnMoveDown, tooltipResource.GetString (RemoteAccessConstants.ToolsButtonMoveDownTooltipHelpID));
                 toolTip1.SetToolTip (btnRemove, tooltipResource.GetString (RemoteAccessConstants.ToolsButtonRemoveItemTooltipHelpID));

@@ -517,8 +517,7 @@ namespace siemens.zallabex.ui.wpf
             // Used when the left position does not fit on screen; the popup sits at the target
             // origin with no offset.
             CustomPopupPlacement rightPlacement = new CustomPopupPlacement(new Point(0, 0), PopupPrimaryAxis.Horizontal);
-            CustomPopupPlacement[] ttplaces = new CustomPopupPlacement[] { leftPlacement, rightPlacement };
-            return ttplaces;
+            return new CustomPopupPlacement[] { leftPlacement, rightPlacement };
         }
         #endregion
     }

@@ -130,8 +130,7 @@ namespace siemens.zallabex.ui.wpf
                     || text == _numbersFormat.Value.PositiveSign + _numbersFormat.Value.NumberDecimalSeparator)
                 return true;
 
-            bool isDouble = IsDouble(text);
-            if (isDouble) return true;
+            if (IsDouble(text)) return true;
 
             int occurrences = CountOccurances(text, _numbersFormat.Value.NumberDecimalSeparator);
 
@@ -143,9 +142,7 @@ namespace siemens.zallabex.ui.wpf
             // in a culture using a period becomes "5" and is valid.
             if (string.IsNullOrEmpty(textWithoutDecimalSeparator)) return true;
 
-            bool isValid = IsDouble(textWithoutDecimalSeparator);
-
-            return isValid;
+            return IsDouble(textWithoutDecimalSeparator);
         }
 
         /// <summary>

@@ -41,15 +41,7 @@ namespace siemens.zallabex.ui.wpf
             Decimal inputTypeValue;
             // NumberStyles.Any with invariant culture accepts signs, thousands separators and
             // exponents, and '.' as the decimal point.
-            Boolean result = Decimal.TryParse(inputvalue, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out inputTypeValue);
-            if (result)
-            {
-                return true;
-            }
-            else
-            {
-                return false;
-            }
+            return Decimal.TryParse(inputvalue, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out inputTypeValue);
         }
     }
 }

@@ -1225,9 +1225,8 @@ namespace siemens.zallabex.ui.wpf
         [ExcludeFromCodeCoverage]
         private static void HintChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
-            UXComboBox refernceCombobox = sender as UXComboBox;
             // Changing the hint re-evaluates whether a value counts as selected.
-            UpdateIsSelectedValue(refernceCombobox);
+            UpdateIsSelectedValue(sender);
         }
 
         [ExcludeFromCodeCoverage]

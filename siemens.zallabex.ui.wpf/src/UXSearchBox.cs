@@ -276,7 +276,6 @@ namespace siemens.zallabex.ui.wpf
         {
             var comboBox = this;
             var inputTextBox = this.Template.FindName("PART_EditableTextBox", this) as TextBox;
-            var clearButton = this.Template.FindName("ClearButton", this) as Button;
             this.Text = string.Empty;
             Keyboard.ClearFocus();
             // The reset runs only when the template provides a watermark label.
@@ -415,7 +414,6 @@ namespace siemens.zallabex.ui.wpf
                 }
                 foreach (List<string> item in searchResult)
                 {
-                    IList<int> identifier = new List<int>();
                     TextBlock textBlock = new TextBlock();
                     for (int i = 0; i < item.Count; i++)
                     {

@@ -440,9 +440,7 @@ namespace siemens.zallabex.ui.wpf
             {
                 count++;
             }
-            double sliderValue = Math.Round(this.Value, count);
-
-            return sliderValue;
+            return Math.Round(this.Value, count);
         }
         [ExcludeFromCodeCoverage]
 
@@ -544,20 +542,19 @@ namespace siemens.zallabex.ui.wpf
             }
             if (Double.TryParse( text, out num))
             {
-                double val = num;
-                if (val < this.Minimum)
+                if (num < this.Minimum)
                 {
                     this.Value = this.Minimum;
                     this.textBox.Text = this.Minimum.ToString();
                 }
-                else if (val > this.Maximum)
+                else if (num > this.Maximum)
                 {
                     this.Value = this.Maximum;
                     this.textBox.Text = this.Maximum.ToString();
                 }
                 else
                 {
-                    this.Value = val;
+                    this.Value = num;
                 }
 
             }

@@ -177,7 +177,7 @@ namespace ixroza.Applications.EntryLevel.Installer.Contracts.DistributionService
         {
             try
             {
-                var version = await GetRemoteVersion();
+                await GetRemoteVersion();
             }
             catch (HttpRequestException)
             {

@@ -271,9 +271,7 @@ namespace ixroza.Applications.Installer.ViewModels.Command
                 Context.Bootstrapper.Log(LogLevel.Verbose, string.Format("Running in OFFLINE mode, registration is skipped!"));
                 return registrationInfo;
             }
-            RegistrationInfo registrationResult = await Context.DistributionServicePlugin.Activate(registrationInfo);
-
-            return registrationResult;
+            return await Context.DistributionServicePlugin.Activate(registrationInfo);
         }
 
         private DateTime GetStartDate()

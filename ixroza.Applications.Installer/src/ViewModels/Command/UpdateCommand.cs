@@ -139,7 +139,7 @@ namespace ixroza.Applications.Installer.ViewModels.Command
                 // The uninstall and Detect run on a thread-pool task, so the UI thread is not
                 // blocked while WaitForExit waits. The task is not awaited and its exceptions are
                 // not observed.
-                var task1 = Task.Factory.StartNew(() =>
+                Task.Factory.StartNew(() =>
                    {
                        Context.IsSkipUpgradeEnabled = true;
                        var setupExecachePath = GetBundlePath();
@@ -196,8 +196,7 @@ namespace ixroza.Applications.Installer.ViewModels.Command
             string subKeyName = string.Format("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\\\{0}", Context.BundleProductCode);
             // The "as string" cast gives null if the value is missing or is not a string; the
             // caller treats null or empty as "no cached setup".
-            string bundlePath = RegistryHelper.GetValueFromRegistry(RegistryHive.LocalMachine, RegistryView.Registry32, subKeyName, "BundleCachePath") as string;
-            return bundlePath;
+            return RegistryHelper.GetValueFromRegistry(RegistryHive.LocalMachine, RegistryView.Registry32, subKeyName, "BundleCachePath") as string;
         }
 
         private async void PerformNormalUpdate()

@@ -59,8 +59,7 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Security {
         public static string Calculate6AlphaNumericCharsAccessCode() {
             using (var tracer = new RVTrace(myTraceDomain, "Calculate6AlphaNumericCharsAccessCode")) {
                 string randomFileName = Path.GetRandomFileName().Replace(@".", string.Empty);
-                string result = Convert.ToBase64String(randomFileName.Select(c => (byte)(c)).ToArray()).Substring(0, 6);
-                return result;
+                return Convert.ToBase64String(randomFileName.Select(c => (byte)(c)).ToArray()).Substring(0, 6);
             }
         }
 
