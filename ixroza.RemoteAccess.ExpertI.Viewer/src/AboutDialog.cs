@@ -171,7 +171,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
                         text, labelControl.Font,
                         new Size (labelControl.Width, 10), 
                         TextFormatFlags.WordBreak
-                      | TextFormatFlags.PreserveGraphicsTranslateTransform //workaround for RADSA #8365238: TextRenderer fails to consider latest graphic translation in its calculation
+                      | TextFormatFlags.PreserveGraphicsTranslateTransform // otherwise TextRenderer ignores the current graphics translation when measuring
                         );
           // The label gets exactly the height of its wrapped text, so the flow panel stacks the
           // rows without gaps or clipping.

@@ -1172,7 +1172,7 @@ namespace ixroza.RemoteAccess.ExpertI.Viewer
         /// </summary>
         internal void AdjustQualityOptionsMenu()
         {
-            // according to MKS #94961/94959 connection quality which causes color banding/artefacts is moved away from display options
+            // Connection qualities that cause colour banding or artefacts are not offered among the display options.
             // item always visible
             pnlMenuItemFullColor.Visible = true;
 

@@ -167,7 +167,7 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect
                         CloseTimeout = GetTimeoutApplicationConfigurationValue(appSettings, "ClientProxyCloseTimeout"),
                         ReceiveTimeout = GetTimeoutApplicationConfigurationValue(appSettings, "ClientProxyReceiveTimeout"),
                         SendTimeout = GetTimeoutApplicationConfigurationValue(appSettings, "ClientProxySendTimeout"),
-                        MaxReceivedMessageSize = 2147483647, // see DE33132, IM00754889
+                        MaxReceivedMessageSize = int.MaxValue,
                     };
 
                 // All reader quotas are raised to their maximum together with
