@@ -160,13 +160,13 @@ namespace ixroza.Applications.EntryLevel.Installer.Preconditions
             // The DisplayName value is read under each product subkey of the Uninstall key, in the 64-bit view
             // and then the 32-bit view; a non-string or missing value counts as not installed.
             string installInformation = this.FindClientDisplayName(RegistryView.Registry64);
-            if (installInformation != null && installInformation.Contains(myIxrozaViaClientName))
+            if (installInformation != null)
             {
                 return true;
             }
 
             installInformation = this.FindClientDisplayName(RegistryView.Registry32);
-            if (installInformation != null && installInformation.Contains(myIxrozaViaClientName))
+            if (installInformation != null)
             {
                 return true;
             }

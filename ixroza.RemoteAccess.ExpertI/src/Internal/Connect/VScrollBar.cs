@@ -210,24 +210,14 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Connect
             e.Graphics.FillPolygon(myCurrentBrush, myUpperTriangle);
             e.Graphics.FillPolygon(myCurrentBrush, myLowerTriangle);
 
-            // At the maximum position, the slider is pinned to the bottom of the track, because
-            // the truncated per-element step would otherwise leave it short of the end.
-            var sliderBox = mySliderPos == myMaxSliderPos
-                                ? new Rectangle(SmallIncrement,
-                                                Height - TriangleHeightWithBottomBorder - TriangleSliderBorder -
-                                                mySliderHeight,
-                                                Width - 2*SmallIncrement,
-                                                mySliderHeight)
-                                : new Rectangle(SmallIncrement,
-                                                TriangleHeightWithTopBorder +
-                                                TriangleSliderBorder + (mySliderPos*mySliderIncrement),
-                                                Width - 2*SmallIncrement,
-                                                mySliderHeight);
+            var sliderBox = new Rectangle(SmallIncrement, SliderTop(), Width - 2*SmallIncrement, mySliderHeight);
             e.Graphics.FillRectangle(myCurrentBrush, sliderBox);
         }
 
         private int SliderTop()
         {
+            // At the maximum position, the slider is pinned to the bottom of the track, because
+            // the truncated per-element step would otherwise leave it short of the end.
             return mySliderPos == myMaxSliderPos
                        ? Height - TriangleHeightWithBottomBorder - TriangleSliderBorder - mySliderHeight
                        : TriangleHeightWithTopBorder + TriangleSliderBorder + (mySliderPos*mySliderIncrement);
