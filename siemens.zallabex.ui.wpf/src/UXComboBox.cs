@@ -694,7 +694,7 @@ namespace siemens.zallabex.ui.wpf
         {
             var combobox = sender as UXComboBox;
             // The handler is detached while it runs and reattached at the end, so
-            // base.OnSelectionChanged and edits to SelectedList cannot re-enter it.
+            // edits to SelectedList cannot re-enter it.
             combobox.SelectionChanged -= OnComboboxSelectionChanged;
             if (combobox != null)
             {
@@ -758,7 +758,6 @@ namespace siemens.zallabex.ui.wpf
                 {
                     PART_Content.Text = SelectedData;
                 }
-                base.OnSelectionChanged(e);
                 combobox.SelectionChanged += OnComboboxSelectionChanged;
             }
         }

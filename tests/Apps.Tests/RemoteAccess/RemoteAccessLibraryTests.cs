@@ -49,6 +49,9 @@ namespace Apps.Tests.RemoteAccess
             var bob = new EncryptionKeyExchangeSupportBob(alice.GetGeneratedValue(), alice.GetGeneratedPrimeValue());
             alice.ApplyPublicKey(bob.ApplySharedKey(alice.GetSharedKey()));
             Assert.Equal(alice.GetKey(), bob.GetKey());
+            // A peer value of 1 or p - 1 would force a known key on either side.
+            Assert.Throws<ArgumentException>(() => alice.ApplyPublicKey(1));
+            Assert.Throws<ArgumentException>(() => bob.ApplySharedKey(alice.GetGeneratedPrimeValue() - 1));
 
             byte[] data = Encoding.ASCII.GetBytes("access code 1234 for user xy\0\0\0\0");
             byte[] encrypted = ExpertISecurity.Encrypt(data, alice.GetKey(), data.Length);

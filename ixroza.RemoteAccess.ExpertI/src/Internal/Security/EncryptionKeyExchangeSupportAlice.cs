@@ -55,7 +55,7 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Security {
         /// Applies the public key and calculates the encryptionkey
         /// </summary>
         internal void ApplyPublicKey(ulong publicExchangedKey) {
-            if (publicExchangedKey >= PrimeNumber.MaxValue) {
+            if (publicExchangedKey < 2 || publicExchangedKey >= myGeneratedPrimeValue - 1) {
                 throw new ArgumentException("Value out of range", "publicExchangedKey");
             }
 

@@ -30,7 +30,7 @@ namespace ixroza.RemoteAccess.ExpertI.Internal.Security {
         /// Applies the shared common key and calculates the encryptionkey. Returns the shared common key
         /// </summary>
         internal ulong ApplySharedKey(ulong exchangedPublicKey) {
-            if (exchangedPublicKey >= PrimeNumber.MaxValue) {
+            if (exchangedPublicKey < 2 || exchangedPublicKey >= myGeneratedPrimeValue - 1) {
                 throw new ArgumentException("Value out of range", "exchangedPublicKey");
             }
 
